@@ -329,24 +329,24 @@ public class BoardEditor : MonoBehaviour
 					// Gold and metal toggle on each new tab under the cursor. They leave
 					// visibility and the token untouched, so they can be laid under any token.
 					case EditorOperation.Gold:
-						if (this.LastTabEdited.GoldTile != GoldTile.Gold)
+						if (this.LastTabEdited.GoldTile != 1)
 						{
-							this.LastTabEdited.GoldTile = GoldTile.Gold;
+							this.LastTabEdited.GoldTile = 1;
 						}
 						else
 						{
-							this.LastTabEdited.GoldTile = GoldTile.None;
+							this.LastTabEdited.GoldTile = 0;
 						}
 						this.LastTabEdited.Configure();
 						break;
 					case EditorOperation.Metal:
-						if (this.LastTabEdited.MetalTile != MetalTile.Metal)
+						if (this.LastTabEdited.MetalTile != 1)
 						{
-							this.LastTabEdited.MetalTile = MetalTile.Metal;
+							this.LastTabEdited.MetalTile = 1;
 						}
 						else
 						{
-							this.LastTabEdited.MetalTile = MetalTile.None;
+							this.LastTabEdited.MetalTile = 0;
 						}
 						this.LastTabEdited.Configure();
 						break;
@@ -536,8 +536,8 @@ public class BoardEditor : MonoBehaviour
 							{
 								this.LastTabEdited.Token.Despawn();
 							}
-							this.LastTabEdited.GoldTile = GoldTile.None;
-							this.LastTabEdited.MetalTile = MetalTile.None;
+							this.LastTabEdited.GoldTile = 0;
+							this.LastTabEdited.MetalTile = 0;
 							this.LastTabEdited.Configure();
 							Board.board.CreateBorders();
 						}
@@ -577,11 +577,11 @@ public class BoardEditor : MonoBehaviour
 						}
 						break;
 					case EditorOperation.Gold:
-						this.LastTabEdited.GoldTile = GoldTile.None;
+						this.LastTabEdited.GoldTile = 0;
 						this.LastTabEdited.Configure();
 						break;
 					case EditorOperation.Metal:
-						this.LastTabEdited.MetalTile = MetalTile.None;
+						this.LastTabEdited.MetalTile = 0;
 						this.LastTabEdited.Configure();
 						break;
 					case EditorOperation.NoSpawn:
@@ -641,8 +641,8 @@ public class BoardEditor : MonoBehaviour
 	{
 		if (ClearGold)
 		{
-			this.LastTabEdited.GoldTile = GoldTile.None;
-			this.LastTabEdited.MetalTile = MetalTile.None;
+			this.LastTabEdited.GoldTile = 0;
+			this.LastTabEdited.MetalTile = 0;
 		}
 		this.LastTabEdited.Configure();
 		if (!this.LastTabEdited.Visible)

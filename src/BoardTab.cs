@@ -453,7 +453,7 @@ public class BoardTab : MonoBehaviour
 		if (_save.TipoToken == TipoToken.Lock4) SpawnToken(false, TipoToken.Lock4);
 		// Plain tokens are spawned here only when unpatterned; patterned ones get a token below if
 		// none exists yet.
-		if (_save.TipoToken == TipoToken.Token && _save.PresoPattern == LineNumber.L0)
+		if (_save.TipoToken == TipoToken.Token && _save.PresoPattern == TabObstacle.None)
 		{
 			SpawnToken(false, TipoToken.Token);
 			Token.TrocaTipo(_save.Token);
@@ -463,7 +463,7 @@ public class BoardTab : MonoBehaviour
 		if (_save.TipoToken >= TipoToken.Ambulance1 && _save.TipoToken <= TipoToken.Cop) SpawnToken(false, _save.TipoToken);
 
 
-		if (_save.PresoPattern != LineNumber.L0)
+		if (_save.PresoPattern != TabObstacle.None)
 		{
 			if (Token == null) SpawnToken(false, TipoToken.Token);
 			Token.PresoPattern = _save.PresoPattern;

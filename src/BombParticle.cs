@@ -45,7 +45,7 @@ public class BombParticle : MonoBehaviour
         {
             // Unblock first so the token can be burned or killed.
             Token.Blocked = false;
-            if (Token.Info.TipoToken == TipoToken.Token && Token.PresoPattern == TokenPresos.Nada)
+            if (Token.Info.TipoToken == TipoToken.Token && Token.PresoPattern == TabObstacle.None)
             {
                 Token.Burn();
             }else if (Token.Anexasdoem != null && !Token.Anexasdoem.QuebraSeTiverAlgo())

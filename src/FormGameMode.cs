@@ -41,8 +41,8 @@ public class formGameMode : MonoBehaviour
 
     public void Ok()
     {
-        Main.main.player.SaveData.GameMode = cbRexaled.isOn ? GameMode.gmRexaled : GameMode.gmChallenge;
-        Main.main.player.SaveData.Difficulty = cbCasual.isOn ? Difficulty.dfCasual : Difficulty.dfHard;
+        Main.main.player.SaveData.GameMode = cbRexaled.isOn ? GameMode.gmRelaxed : GameMode.gmChallenge;
+        Main.main.player.SaveData.Difficulty = cbCasual.isOn ? Difficulty.Casual : Difficulty.Expert;
         CreatingPlayer = false;
         Main.main.Save();
         Dialogs.CloseDialog(GetComponent<Dialog>());

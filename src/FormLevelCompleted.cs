@@ -38,7 +38,7 @@ public class formLevelCompleted : MonoBehaviour
 
     void OnEnable()
     {
-        StartCoroutine("DoTheMagic", 0.5f);
+        StartCoroutine("DoTheMagic");
         instance = this;
 
         labelTitle.SetText(LocalizationManager.GetTranslation("levelcompleted"), Main.main.player.SaveData.Level);

@@ -23,7 +23,7 @@ public class HelpBonusPowerUp : MonoBehaviour
 
         foreach (Token t in Board.board.TokenList)
         {
-            if (t.Info.TipoToken >= TypeToken.Especial_2VT)
+            if (t.Info.TipoToken >= TipoToken.PowerUp01)
             {
                 t.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                 foreach (Transform child in t.transform.GetComponentsInChildren<Transform>())
@@ -46,7 +46,7 @@ public class HelpBonusPowerUp : MonoBehaviour
     {
         foreach (Token t in Board.board.TokenList)
         {
-            if (t.Info.TipoToken >= TypeToken.Especial_2VT)
+            if (t.Info.TipoToken >= TipoToken.PowerUp01)
             {
                 t.gameObject.layer = LayerMask.NameToLayer("Board");
                 foreach (Transform child in t.transform.GetComponentsInChildren<Transform>())

@@ -109,7 +109,7 @@ public class LevelInterface : MonoBehaviour {
 				// "Bonus_PoweUp" tag keeps it from showing again for this save.
 				if (TemBonusPowerUp < 0 && !Main.main.player.SaveData.Help.Contains("Bonus_PoweUp")) {
 					Main.main.player.SaveData.Help.Add("Bonus_PoweUp");
-					Dialogs.ShowDialog((Main.main.player.SaveData.Difficulty == GameDifficulty.gdCasual) ? formHelpBonusPowerUpCasual : formHelpBonusPowerUpExpert, 0, ShowDialogEffect.Fade);
+					Dialogs.ShowDialog((Main.main.player.SaveData.Difficulty == Difficulty.Casual) ? formHelpBonusPowerUpCasual : formHelpBonusPowerUpExpert, 0, ShowDialogEffect.Fade);
 				}
 			}
 		}

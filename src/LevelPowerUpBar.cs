@@ -82,7 +82,7 @@ public class LevelPowerUpBar : MonoBehaviour
 	                    // right neighbours, level 3 also adds the ones above and below.
 	                    case LevelPowerUps.Wand:
 
-	                        if (TokenEmFoco.Info.TipoToken == TipoToken.Token && TokenEmFoco.PresoPattern == TabObstacle.Normal)
+	                        if (TokenEmFoco.Info.TipoToken == TipoToken.Token && TokenEmFoco.PresoPattern == TabObstacle.None)
 	                        {
 	                            TokensAfetados.Add(TokenEmFoco);
 	                            Token token = null;
@@ -92,14 +92,14 @@ public class LevelPowerUpBar : MonoBehaviour
 	                                // the null check.
 	                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna-1, TokenEmFoco.Anexasdoem.Linha);
 
-	                                if (token != null && token.Info.TipoToken == TipoToken.Token && token.PresoPattern == TabObstacle.Normal)
+	                                if (token != null && token.Info.TipoToken == TipoToken.Token && token.PresoPattern == TabObstacle.None)
 	                                {
 	                                    TokensAfetados.Add(token);
 	                                }
 
 	                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna+1, TokenEmFoco.Anexasdoem.Linha);
 
-	                                if (token != null && token.Info.TipoToken == TipoToken.Token && token.PresoPattern == TabObstacle.Normal)
+	                                if (token != null && token.Info.TipoToken == TipoToken.Token && token.PresoPattern == TabObstacle.None)
 	                                {
 	                                    TokensAfetados.Add(token);
 	                                }
@@ -109,7 +109,7 @@ public class LevelPowerUpBar : MonoBehaviour
 	                            {
 	                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha - 1);
 
-	                                if (token != null && token.Info.TipoToken == TipoToken.Token && token.PresoPattern == TabObstacle.Normal)
+	                                if (token != null && token.Info.TipoToken == TipoToken.Token && token.PresoPattern == TabObstacle.None)
 	                                {
 	                                    // The neighbour one row up goes to the front of the list
 	                                    // while the others are appended, so list order is not
@@ -119,7 +119,7 @@ public class LevelPowerUpBar : MonoBehaviour
 
 	                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha+1);
 
-	                                if (token != null && token.Info.TipoToken == TipoToken.Token && token.PresoPattern == TabObstacle.Normal)
+	                                if (token != null && token.Info.TipoToken == TipoToken.Token && token.PresoPattern == TabObstacle.None)
 	                                {
 	                                    TokensAfetados.Add(token);
 	                                }
@@ -288,13 +288,13 @@ public class LevelPowerUpBar : MonoBehaviour
 	                    // TokenID as the hovered one.
 	                    case LevelPowerUps.Lightning:
 
-	                        if (TokenEmFoco.Info.TipoToken == TipoToken.Token && TokenEmFoco.PresoPattern == TabObstacle.Normal)
+	                        if (TokenEmFoco.Info.TipoToken == TipoToken.Token && TokenEmFoco.PresoPattern == TabObstacle.None)
 	                        {
 	                            foreach (var t in Board.board.TokenList)
 	                            {
 	                                if (t != null)
 	                                {
-	                                    if (t.TokenID == TokenEmFoco.TokenID && t.Info.TipoToken == TipoToken.Token && t.PresoPattern == TabObstacle.Normal)
+	                                    if (t.TokenID == TokenEmFoco.TokenID && t.Info.TipoToken == TipoToken.Token && t.PresoPattern == TabObstacle.None)
 	                                    {
 	                                        TokensAfetados.Add(t);
 	                                    }

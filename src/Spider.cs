@@ -60,7 +60,7 @@ public class Spider : MonoBehaviour {
 		// Emptying the torch's tokens and ending its drag spends the power-up on this one spider.
 		if (LevelPowerUpBar.instance.ActivePowerUp) {
 			LevelPowerUpBar.instance.ActivePowerUp.PowerUpSave.Tokens = 0;
-			LevelPowerUpBar.instance.ActivePowerUp.OnEndDrag ();
+			LevelPowerUpBar.instance.ActivePowerUp.OnEndDrag (null);
 		}
 
 		Fire.gameObject.SetActive (true);

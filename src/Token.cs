@@ -187,7 +187,7 @@ public class Token : MonoBehaviour {
 				TabsEmVolta.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna +1,Anexasdoem.Linha +1));
 				
 				
-				if (Main.main.player.SaveData.Difficulty == DifficultyLevel.Easy){
+				if (Main.main.player.SaveData.Difficulty == Difficulty.Casual){
 					TabsEmVolta.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna -2,Anexasdoem.Linha -2));
 					TabsEmVolta.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna +2,Anexasdoem.Linha -2));
 					TabsEmVolta.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna -2,Anexasdoem.Linha +2));
@@ -1464,7 +1464,7 @@ public class Token : MonoBehaviour {
 		CombinandoCom.Clear();
 		// A power-up is created from 4 tokens on Easy, or from 5 or more on any difficulty. It is
 		// skipped when the group already holds a power-up or a trapped token.
-		if ( ( tokens.Count == 4 && Main.main.player.SaveData.Difficulty == DifficultyLevel.Easy ) || tokens.Count >= 5 ) {
+		if ( ( tokens.Count == 4 && Main.main.player.SaveData.Difficulty == Difficulty.Casual ) || tokens.Count >= 5 ) {
 			if ( !TemPowerUp(tokens) && !TemPreso(tokens) ) {
 	
 				Token TokenParaNascer = tokenMaisParado;

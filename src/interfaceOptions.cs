@@ -82,7 +82,7 @@ public class interfaceOptions : MonoBehaviour
     private void UpdateGameMode()
     {
         labelGameMode.text = LocalizationManager.GetTranslation((Main.main.player.SaveData.GameMode == GameMode.gmChallenge ? "challenge" : "relaxed"));
-        labelDifficulty.text = LocalizationManager.GetTranslation((Main.main.player.SaveData.Difficulty == PlayerDifficulty.Casual ? "casual" : "expert"));
+        labelDifficulty.text = LocalizationManager.GetTranslation((Main.main.player.SaveData.Difficulty == Difficulty.Casual ? "casual" : "expert"));
     }
     public void UpdateFlagSprite()
     {

@@ -1,0 +1,157 @@
+// The typed commands: each does what Unity would do for a person at the screen (press a button,
+// type, set a toggle or slider, point and click, press a key), lets time pass, or shows the screen.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public class Commands
+	{
+		readonly TextWriter output;
+		static readonly Assembly game = typeof(Main).Assembly;
+
+		public Commands(TextWriter output) { this.output = output; }
+
+		public void Execute(string line)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) return;
+			string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+			string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
+			switch (words[0])
+			{
+				case "wait": Engine.Run(Number(rest)); break;
+				case "show": output.Write(ScreenText.Show()); break;
+				case "press": Press(rest); break;
+				case "type": case "set": Set(rest); break;
+				case "point": PointAt(rest); Engine.Frame(); break;
+				case "click":
+					if (rest.Length > 0) { PointAt(rest); Engine.Frame(); }
+					UnityEngine.Input.Press(KeyCode.Mouse0);
+					Engine.Frame();
+					break;
+				case "key":
+					foreach (string k in rest.Split('+')) UnityEngine.Input.Press(UnityEngine.Input.Parse(k));
+					Engine.Frame();
+					break;
+				case "hold": UnityEngine.Input.Hold(UnityEngine.Input.Parse(rest), true); break;
+				case "release": UnityEngine.Input.Hold(UnityEngine.Input.Parse(rest), false); break;
+				case "ui": EventSystem.current.pointerOverUI = rest == "on"; break;
+				case "focus": Engine.Broadcast("OnApplicationFocus", rest != "off"); break;
+				default: Call(words[0], rest); break;
+			}
+		}
+
+		static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+		/// <summary>"Target.Member": Target is an active object's name, or a component type in the
+		/// scene (the only one of it, or the only active one), or a game class with a static member.</summary>
+		static (object target, Type type) Resolve(string name, string member)
+		{
+			var objects = Engine.Objects.Where(o => o.name == name).OrderByDescending(o => o.activeInHierarchy).ToList();
+			foreach (GameObject o in objects)
+				foreach (Component c in o.GetComponents<Component>())
+					if (Find(c.GetType(), member) != null) return (c, c.GetType());
+			Type type = game.GetType(name) ?? typeof(Engine).Assembly.GetTypes().FirstOrDefault(t => t.Name == name);
+			if (type == null) throw new ArgumentException("No object or class named " + name);
+			if (typeof(Component).IsAssignableFrom(type))
+			{
+				var all = Engine.Objects.SelectMany(o => o.GetComponents<Component>()).Where(type.IsInstanceOfType).ToList();
+				var active = all.Where(c => c.gameObject.activeInHierarchy).ToList();
+				var pick = active.Count == 1 ? active : all;
+				if (pick.Count == 1) return (pick[0], type);
+				if (pick.Count > 1) throw new ArgumentException(pick.Count + " objects hold " + name + ": name the object (" +
+					string.Join(", ", pick.Select(c => c.name)) + ")");
+			}
+			return (null, type);
+		}
+
+		static MemberInfo Find(Type t, string member) => t.GetMember(member, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).FirstOrDefault();
+
+		void Call(string what, string rest)
+		{
+			int dot = what.LastIndexOf('.');
+			if (dot < 0) throw new ArgumentException("Unknown command " + what);
+			var (target, type) = Resolve(what.Substring(0, dot), what.Substring(dot + 1));
+			string name = what.Substring(dot + 1);
+			string[] args = rest.Length == 0 ? new string[0] : rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+				.Where(x => x.Name == name && (x.IsStatic || target != null))
+				.FirstOrDefault(x => x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length)
+				?? throw new ArgumentException("No method " + what + " taking " + args.Length + " argument(s)");
+			var ps = m.GetParameters();
+			object[] values = new object[ps.Length];
+			for (int i = 0; i < ps.Length; i++)
+				values[i] = i < args.Length ? Convert(i == ps.Length - 1 && ps[i].ParameterType == typeof(string) ? string.Join(" ", args.Skip(i)) : args[i], ps[i].ParameterType)
+					: ps[i].DefaultValue;
+			object result = m.Invoke(m.IsStatic ? null : target, values);
+			if (result is System.Collections.IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
+			else if (m.ReturnType != typeof(void)) output.WriteLine("= " + result);
+		}
+
+		static object Convert(string s, Type t)
+		{
+			if (t == typeof(string)) return s;
+			if (t.IsEnum) return Enum.Parse(t, s, true);
+			if (t == typeof(bool)) return s == "on" || s == "true" || s == "1";
+			return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>Clicks a button: the active object of that name holding a Button.</summary>
+		static void Press(string name)
+		{
+			Button b = Engine.Objects.Where(o => o.name == name && o.activeInHierarchy).Select(o => o.GetComponent<Button>()).FirstOrDefault(x => x != null)
+				?? throw new ArgumentException("No active button named " + name);
+			if (!b.interactable) throw new ArgumentException(name + " is disabled");
+			b.onClick.Invoke();
+		}
+
+		/// <summary>"set Target.field value": an input field takes the text, a toggle on/off and a
+		/// slider a number (each firing its event); other fields take the value. "Target" alone
+		/// names an object holding an input field, toggle or slider.</summary>
+		static void Set(string rest)
+		{
+			string[] w = rest.Split(' ', 2);
+			string value = w.Length > 1 ? w[1] : string.Empty;
+			object field = null;
+			int dot = w[0].LastIndexOf('.');
+			if (dot > 0)
+			{
+				var (target, type) = Resolve(w[0].Substring(0, dot), w[0].Substring(dot + 1));
+				MemberInfo member = Find(type, w[0].Substring(dot + 1)) ?? throw new ArgumentException("No member " + w[0]);
+				field = member is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)member).GetValue(target);
+				if (!(field is TMP_InputField || field is Toggle || field is Slider))
+				{
+					if (member is FieldInfo fi) fi.SetValue(target, Convert(value, fi.FieldType));
+					else ((PropertyInfo)member).SetValue(target, Convert(value, ((PropertyInfo)member).PropertyType));
+					return;
+				}
+			}
+			else field = Engine.Objects.Where(o => o.name == w[0]).SelectMany(o => o.GetComponents<Component>())
+				.FirstOrDefault(c => c is TMP_InputField || c is Toggle || c is Slider) ?? throw new ArgumentException("No field named " + w[0]);
+			switch (field)
+			{
+				case TMP_InputField i: i.text = value; break;
+				case Toggle t: t.isOn = (bool)Convert(value, typeof(bool)); break;
+				case Slider s: s.value = Number(value); break;
+			}
+		}
+
+		/// <summary>"point COLUMN ROW" moves the pointer over that board cell; "point none" off the board.</summary>
+		static void PointAt(string rest)
+		{
+			string[] w = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (w[0] == "none") { Engine.PointAt(null); return; }
+			BoardTab tab = Board.board ? Board.board.BoardTabinColunaLinha(int.Parse(w[0]), int.Parse(w[1])) : null;
+			Engine.PointAt(tab ? tab.gameObject : throw new ArgumentException("No board cell " + rest));
+		}
+	}
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// The board's state (Board.Status).
+/// </summary>
+public enum BoardStatus
+{
+    bsStarting,
+    bsPlaying,
+    bsLevelCompleted,
+    bsOutOfMoves,
+    bsEditor
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// The way a rocket power-up flies.
+/// </summary>
+public enum RockectDirection
+{
+    Up,
+    Down,
+    Left,
+    Right
+}
