@@ -22,10 +22,17 @@ namespace Host
 			Engine.RegisterPrefab("Prefabs/formGameMode", Engine.BuildPrefab("formGameMode", FormGameMode, false));
 			Engine.RegisterPrefab("Prefabs/formExtras", Engine.BuildPrefab("formExtras", g => Btn("btClose", g, g.AddComponent<Dialog>(), () => Dialogs.CloseDialog(g)), false));
 			Engine.RegisterPrefab("Prefabs/formRemoveAds", Engine.BuildPrefab("formRemoveAds", FormRemoveAds, false));
-			RegisterMore();
+			RegisterLevel();
+			RegisterMap();
+			RegisterEditor();
+			RegisterOthers();
 		}
 
-		static partial void RegisterMore();
+		// Each area's scenes and prefabs are built in its own file (Scenes.Level.cs, ...).
+		static partial void RegisterLevel();
+		static partial void RegisterMap();
+		static partial void RegisterEditor();
+		static partial void RegisterOthers();
 
 		// ---- building blocks -----------------------------------------------------------------
 

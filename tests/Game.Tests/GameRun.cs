@@ -1,0 +1,43 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+namespace Game.Tests
+{
+	/// <summary>Runs the start program (host) as a user would: a fresh process on a data folder,
+	/// typed commands on its input; returns what it printed.</summary>
+	public sealed class GameRun
+	{
+		public string Data { get; } = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		public string Errors { get; private set; } = string.Empty;
+
+		public GameRun() { Directory.CreateDirectory(Data); }
+
+		/// <summary>The commands, one a line; settings are "Name=Value" overrides.</summary>
+		public string Play(string commands, params string[] settings)
+		{
+			var psi = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+			psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+			psi.ArgumentList.Add("--data");
+			psi.ArgumentList.Add(Data);
+			foreach (string s in settings) { psi.ArgumentList.Add("--set"); psi.ArgumentList.Add(s); }
+			using var p = Process.Start(psi);
+			var err = p.StandardError.ReadToEndAsync();
+			p.StandardInput.Write(commands.Replace("\r", string.Empty));
+			p.StandardInput.Close();
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			Errors = err.Result;
+			return output;
+		}
+
+		/// <summary>The exceptions the game's code threw, as the engine logged them.</summary>
+		public string[] Exceptions => Errors.Split('\n').Where(l => l.StartsWith("Exception: ") || l.StartsWith("Error: ")).ToArray();
+
+		public string SaveFile => Path.Combine(Data, "save.dat");
+
+		/// <summary>Start, then wait until the main menu is on screen with its dialogs.</summary>
+		public const string ToMainMenu = "wait 16\n";
+	}
+}
