@@ -62,6 +62,7 @@ namespace Host
 		{
 			var t = Add<Toggle>(name, parent);
 			if (onChange != null) t.onValueChanged.AddPersistentListener(onChange);
+			if (group != null) t.SetIsOnWithoutNotify(false);
 			t.group = group;
 			return t;
 		}

@@ -2,6 +2,7 @@
 // fields, and on a board the grid of cells with their tokens and obstacles, moves, score and goals.
 using System.Linq;
 using System.Text;
+using DarkTonic.MasterAudio;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,6 +16,9 @@ namespace Host
 			var s = new StringBuilder();
 			s.AppendLine("scene: " + Engine.ActiveScene);
 			s.AppendLine("dialogs: " + string.Join(", ", Dialogs.Modals.Where(d => d).Select(d => d.name)));
+			s.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "screen: {0}x{1} {2}, audio: master {3:0.##} music {4:0.##}, language: {5}",
+				UnityEngine.Screen.width, UnityEngine.Screen.height, UnityEngine.Screen.fullScreen ? "full screen" : "windowed",
+				MasterAudio.MasterVolumeLevel, MasterAudio.PlaylistMasterVolume, I2.Loc.LocalizationManager.CurrentLanguage));
 			foreach (GameObject o in Engine.Objects.Where(o => o.activeInHierarchy && o.transform.parent == null).ToList())
 				Texts(o.transform, s);
 			if (Board.board && Board.board.Tabs != null && Board.board.gameObject.activeInHierarchy) Grid(s);
@@ -28,7 +32,7 @@ namespace Host
 			{
 				string text = c is TMP_Text l ? l.text : c is TMP_InputField i ? "[" + i.text + "]" : c is Toggle g ? (g.isOn ? "[x]" : "[ ]")
 					: c is Slider sl ? "[" + sl.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "]" : null;
-				if (c is Selectable sel && !sel.interactable && text != null) text += " (disabled)";
+				if (c is Selectable sel && !sel.interactable) text += " (disabled)";
 				if (!string.IsNullOrEmpty(text)) s.AppendLine("  " + Path(t) + ": " + text.Replace("\n", " / "));
 			}
 			foreach (Transform child in t) Texts(child, s);

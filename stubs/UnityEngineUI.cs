@@ -121,7 +121,7 @@ namespace UnityEngine.UI
 	{
 		public class ToggleEvent : UnityEvent<bool> { }
 		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-		bool on;
+		bool on = true;
 		ToggleGroup toggleGroup;
 		public ToggleGroup group
 		{

@@ -39,5 +39,8 @@ namespace Game.Tests
 
 		/// <summary>Start, then wait until the main menu is on screen with its dialogs.</summary>
 		public const string ToMainMenu = "wait 16\n";
+
+		/// <summary>From the start of a new save: the player Ann, challenge and casual.</summary>
+		public const string NewPlayer = ToMainMenu + "type interfaceCreatePlayer.edName Ann\ninterfaceCreatePlayer.NewPlayerOk\nwait 1\nformGameMode.Ok\n";
 	}
 }

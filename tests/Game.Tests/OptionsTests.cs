@@ -1,0 +1,54 @@
+using Xunit;
+
+namespace Game.Tests
+{
+	public class OptionsTests
+	{
+		const string Open = "MainMenu.Options\nwait 1\n";
+
+		[Fact]
+		public void OptionsApplyAtOnceAndOkKeepsThemAcrossAStart()
+		{
+			var game = new GameRun();
+			string screen = game.Play(GameRun.NewPlayer + Open + "set SFXVolume 0.2\nset MusicVolume 0.3\nset cbFullScreen off\nwait 1\nshow\ninterfaceOptions.Ok\n");
+			Assert.Contains("screen: 1536x864 windowed, audio: master 0.2 music 0.3", screen);
+			string again = game.Play("wait 16\n" + Open + "show\n");
+			Assert.Contains("SFXVolume: [0.2]", again);
+			Assert.Contains("MusicVolume: [0.3]", again);
+			Assert.Contains("cbFullScreen: [ ]", again);
+			Assert.Empty(game.Exceptions);
+		}
+
+		[Fact]
+		public void CancelPutsEveryValueBack()
+		{
+			var game = new GameRun();
+			string screen = game.Play(GameRun.NewPlayer + Open + "set SFXVolume 0.2\nset cbFullScreen off\nset cbShowHint off\ninterfaceOptions.Cancel\nwait 1\n" + Open + "show\n");
+			Assert.Contains("screen: 1920x1080 full screen, audio: master 0.7 music 0.7", screen);
+			Assert.Contains("SFXVolume: [0.7]", screen);
+			Assert.Contains("cbFullScreen: [x]", screen);
+		}
+
+		[Fact]
+		public void TheLanguageTogglesSwitchTheTextsAndTheChoiceIsSaved()
+		{
+			var game = new GameRun();
+			string screen = game.Play(GameRun.NewPlayer + Open + "interfaceOptions.Language\nset cbPortuguese on\ninterfaceOptions.Ok\nwait 1\nshow\n");
+			Assert.Contains("language: Portuguese (Brazil)", screen);
+			Assert.Contains("edWelcome: Bem-vindo, Ann!", screen);
+			Assert.Contains("Portuguese (Brazil)", System.IO.File.ReadAllText(game.SaveFile));
+		}
+
+		[Fact]
+		public void EscapeAndEnterPressTheOpenDialogsButtonsAndQuitEndsTheProgram()
+		{
+			var game = new GameRun();
+			string screen = game.Play(GameRun.NewPlayer + Open + "set SFXVolume 0.2\nkey Escape\nwait 1\nshow\n" + Open + "set SFXVolume 0.4\nkey Return\nwait 1\nshow\n" +
+				"MainMenu.Quit\nwait 1\nshow\nkey Escape\nshow\nMainMenu.Quit\nwait 1\nkey Return\nshow\n");
+			Assert.Contains("dialogs: \nscreen: 1920x1080 full screen, audio: master 0.7", screen);
+			Assert.Contains("dialogs: \nscreen: 1920x1080 full screen, audio: master 0.4", screen);
+			Assert.Contains("dialogs: formQuitGame(Clone)\n", screen);
+			Assert.EndsWith("(quit)\n", screen);
+		}
+	}
+}
