@@ -107,6 +107,8 @@ namespace Host
 			LoadingObjects();
 			Engine.Wire();
 			Settings.Apply(config);
+			// The achievements' icons, looked up by name (blank placeholders, as all art here).
+			for (int i = 1; i <= 24; i++) config.Sprites.Add(new Sprite("achiev_" + i.ToString("00")));
 		}
 
 		static void LoadingScene() => LoadingObjects();

@@ -19,6 +19,10 @@ namespace Host
 			s.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "screen: {0}x{1} {2}, audio: master {3:0.##} music {4:0.##}, language: {5}",
 				UnityEngine.Screen.width, UnityEngine.Screen.height, UnityEngine.Screen.fullScreen ? "full screen" : "windowed",
 				MasterAudio.MasterVolumeLevel, MasterAudio.PlaylistMasterVolume, I2.Loc.LocalizationManager.CurrentLanguage));
+			if (Main.main && Main.main.MainConfig.Publisher == Publisher.Steam)
+				s.AppendLine("steam: stored " + Steamworks.SteamUserStats.StoreCount + " times; achievements " +
+					string.Join(" ", Steamworks.SteamUserStats.StoredAchievements.OrderBy(a => a)) + "; stats " +
+					string.Join(" ", Steamworks.SteamUserStats.StoredStats.OrderBy(p => p.Key).Select(p => p.Key + "=" + p.Value)));
 			foreach (GameObject o in Engine.Objects.Where(o => o.activeInHierarchy && o.transform.parent == null).ToList())
 				Texts(o.transform, s);
 			if (Board.board && Board.board.Tabs != null && Board.board.gameObject.activeInHierarchy) Grid(s);

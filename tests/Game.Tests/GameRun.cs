@@ -29,13 +29,34 @@ namespace Game.Tests
 			string output = p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
 			Errors = err.Result;
+			// For a look at a run: GAME_TEST_LOG=folder keeps each run's input, output and log there.
+			string log = Environment.GetEnvironmentVariable("GAME_TEST_LOG");
+			if (log != null) File.WriteAllText(Path.Combine(Directory.CreateDirectory(log).FullName, Path.GetFileName(Data) + ".txt"), commands + "\n----\n" + output + "\n----\n" + Errors);
 			return output;
 		}
 
 		/// <summary>The exceptions the game's code threw, as the engine logged them.</summary>
 		public string[] Exceptions => Errors.Split('\n').Where(l => l.StartsWith("Exception: ") || l.StartsWith("Error: ")).ToArray();
 
-		public string SaveFile => Path.Combine(Data, "save.dat");
+		/// <summary>save.dat, where the game keeps it (a Steam build uses a folder inside the data folder).</summary>
+		public string SaveFile => Directory.GetFiles(Data, "save.dat", SearchOption.AllDirectories).FirstOrDefault() ?? Path.Combine(Data, "save.dat");
+
+		/// <summary>Writes save.dat as the game does (BSON of SaveData), from JSON such as
+		/// {"ActivePlayerIndex":0,"playerList":[{"SaveData":{"Name":"Ann","Level":6}}]}; what it leaves
+		/// out keeps the game's defaults when the game loads it.</summary>
+		public void WriteSave(string json)
+		{
+			using var file = File.Create(SaveFile);
+			using var writer = new Newtonsoft.Json.Bson.BsonWriter(file);
+			Newtonsoft.Json.Linq.JToken.Parse(json).WriteTo(writer);
+		}
+
+		/// <summary>save.dat as JSON.</summary>
+		public Newtonsoft.Json.Linq.JObject ReadSave()
+		{
+			using var file = File.OpenRead(SaveFile);
+			return Newtonsoft.Json.Linq.JObject.Load(new Newtonsoft.Json.Bson.BsonReader(file));
+		}
 
 		/// <summary>Start, then wait until the main menu is on screen with its dialogs.</summary>
 		public const string ToMainMenu = "wait 16\n";

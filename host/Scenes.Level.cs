@@ -1,0 +1,112 @@
+// The level scene: the board with its camera and its pool of pieces and effects, and the level's
+// interface (moves, score, goals, power-up bar, tips) with its dialogs; and the goal icon prefab.
+using System;
+using PathologicalGames;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		static partial void RegisterLevel()
+		{
+			Engine.RegisterScene("level", LevelScene);
+			Engine.RegisterPrefab("Prefabs/LevelObjective", Engine.BuildPrefab("LevelObjective", g => g.AddComponent<LevelObjective>()));
+		}
+
+		// What the board spawns from the "BoardItems" pool, with the components the code asks of each.
+		static readonly (string name, Type[] parts)[] boardItems = {
+			("Tab", new[] { typeof(BoardTab), typeof(BoxCollider2D) }),
+			("Token", new[] { typeof(Token), typeof(TokenSelecionadoEffect), typeof(BoxCollider2D) }),
+			("ScoreEffect", new[] { typeof(ScoreEffect) }), ("prefab_coinbonus", new[] { typeof(CoinBonus) }), ("prefab_coinuse", new[] { typeof(CoinUse) }),
+			("GoldTokenFound", new[] { typeof(GoldTokenFound), typeof(SpriteRenderer) }), ("KeyFound", new[] { typeof(SpriteRenderer) }),
+			("CrystalFound", new[] { typeof(SpriteRenderer) }), ("TokenMatchEffect", new[] { typeof(SpriteRenderer) }),
+			("PowerUp3", new[] { typeof(PowerUp3) }), ("BombParticle", new[] { typeof(BombParticle), typeof(ParticleSystem) }),
+			("ExplodePowerUp1Trail", new[] { typeof(ExplodePowerUp01Trail) }), ("WandParticle", new[] { typeof(WandParticle) }),
+			("TorchParticle", new[] { typeof(TorchParticle) }), ("BombParticleExplode", new[] { typeof(ParticleSystem) }),
+			("ExplodePowerUp1", new[] { typeof(ParticleSystem) }), ("ExplodePowerUp2", new[] { typeof(ParticleSystem) }),
+			("rock_break", new[] { typeof(ParticleSystem) }), ("rock_break_big", new[] { typeof(ParticleSystem) }), ("gate_break", new[] { typeof(ParticleSystem) }),
+			("web_break", new[] { typeof(ParticleSystem) }), ("ice_break", new[] { typeof(ParticleSystem) }), ("Lightning", new[] { typeof(ParticleSystem) }),
+			("Smoke", new[] { typeof(ParticleSystem) }), ("Blood", new[] { typeof(ParticleSystem) }),
+		};
+		static GameObject[] boardItemPrefabs;
+
+		/// <summary>The board with its camera, and the "BoardItems" pool it spawns its pieces and
+		/// effects from (the level and the editor scenes both hold them).</summary>
+		public static Board BoardAndPool()
+		{
+			boardItemPrefabs ??= Array.ConvertAll(boardItems, i => Engine.BuildPrefab(i.name, g => { foreach (Type t in i.parts) g.AddComponent(t); }));
+			var pool = Add<SpawnPool>("BoardItems");
+			foreach (GameObject prefab in boardItemPrefabs) pool.AddPrefab(prefab.transform);
+			var board = Add<Board>("Board");
+			board.BoardCamera = Add<Camera>("BoardCamera", board);
+			board.BoardCamera.gameObject.AddComponent<BoardCamera>();
+			return board;
+		}
+
+		static void LevelScene()
+		{
+			var level = Add<Level>("Level");
+			BoardAndPool();
+			var li = Add<LevelInterface>("LevelInterface");
+			li.labelScore = Add<AnimatedValue>("labelScore", li);
+			li.HelpMask = (RectTransform)Add<ToJ.Mask>("HelpMask", li, false).transform;
+			li.ArrowHelp = Add<ArrowHelp>("ArrowHelp", li, false);
+			li.ArrowHelp.gameObject.AddComponent<Image>();
+			Add<HintArrow>("HintArrow", li);
+			Add<LevelObjectives>("LevelObjectives", li);
+			Btn("btMenu", li, li.Menu);
+
+			var score = Add<LevelScore>("LevelScore", li);
+			score.Star1Image = (RectTransform)Go("Star1Image", Add<CanvasGroup>("Star1", score)).transform;
+			score.Star2Image = (RectTransform)Go("Star2Image", Add<CanvasGroup>("Star2", score)).transform;
+			score.Star3Image = (RectTransform)Go("Star3Image", Add<CanvasGroup>("Star3", score)).transform;
+
+			var bar = Add<LevelPowerUpBar>("LevelPowerUpBar", li);
+			foreach (LevelPowerUps kind in new[] { LevelPowerUps.Hammer, LevelPowerUps.Lightning, LevelPowerUps.Stake, LevelPowerUps.Torch, LevelPowerUps.Wand, LevelPowerUps.Whirlwind })
+			{
+				var p = Add<LevelPowerUp>("PowerUp_" + kind, bar);
+				p.PowerUp = kind;
+				p.btUpgrade = Btn("btUpgrade", p, p.Upgrade).gameObject;
+				bar.LevelPowerUpList.Add(p);
+			}
+
+			var menu = Form<formMenu>("formMenu", li, out li.formMenu);
+			Btn("btClose", menu, li.formMenu, () => Dialogs.CloseDialog(li.formMenu));
+			Btn("btOptions", menu, li.Options);
+			Btn("btRestart", menu, li.RestartLevel);
+			Btn("btMap", menu, li.Map);
+			Btn("btMainMenu", menu, li.MainMenu);
+			Btn("btQuit", menu, li.QuitGame);
+
+			var completed = Form<formLevelCompleted>("formLevelCompleted", li, out li.formLevelCompleted);
+			completed.btContinue = Btn("btContinue", completed, level.BackToEditor).gameObject;
+			completed.lbRemainingMovements = Add<TextMeshProUGUI>("lbRemainingMovements", Go("RemainingMovements", completed));
+			completed.Objectives = new ObjectiveCompleted[4];
+			for (int i = 0; i < 4; i++) completed.Objectives[i] = Add<ObjectiveCompleted>("Objective" + (i + 1), completed);
+
+			var outOfMoves = Form<formOutOfMoves>("formOutOfMoves", li, out li.formNoMovesLeft);
+			outOfMoves.btBuy = (RectTransform)Btn("btBuy", outOfMoves, outOfMoves.Buy).transform;
+			Btn("btRestart", outOfMoves, li.RestartLevel);
+			Btn("btMap", outOfMoves, li.BackToMap);
+			var needCoins = Add<TextMeshProUGUI>("NeedMoreCoins", outOfMoves, false);
+			needCoins.text = "Not enough coins";
+			outOfMoves.NeedMoreCoins = (RectTransform)needCoins.transform;
+
+			var help = Form<formHelp>("formHelp", li, out _);
+			help.gameObject.AddComponent<Button>().onClick.AddPersistentListener(help.CloseHelp);
+			Btn("btDisableTutorial", help, help.DisableTutorial);
+
+			var unlocked = Form<PowerUpUnlocked>("formPowerUpUnlocked", li, out Dialog unlockedDialog);
+			unlocked.Arrow = Add<ArrowHelp>("Arrow", unlocked);
+			unlocked.Arrow.gameObject.AddComponent<Image>();
+			Btn("btClose", unlocked, unlockedDialog, unlocked.Close);
+
+			var upgrade = Form<PowerUpUpgrade>("formUpgradePowerUp", li, out Dialog upgradeDialog);
+			upgrade.btBuy = (RectTransform)Btn("btBuy", upgrade, upgrade.Buy).transform;
+			Btn("btCancel", upgrade, upgradeDialog, () => Dialogs.CloseDialog(upgradeDialog));
+		}
+	}
+}
