@@ -33,6 +33,8 @@ namespace Host
 				case "press": Press(rest); break;
 				case "type": case "set": Set(rest); break;
 				case "point": PointAt(rest); Engine.Frame(); break;
+				case "tap": Pointer<IPointerDownHandler>(Named(rest), h => h.OnPointerDown(Event(rest))); Engine.Frame(); break;
+				case "drag": Drag(rest); break;
 				case "click":
 					if (rest.Length > 0) { PointAt(rest); Engine.Frame(); }
 					UnityEngine.Input.Press(KeyCode.Mouse0);
@@ -145,13 +147,52 @@ namespace Host
 			}
 		}
 
-		/// <summary>"point COLUMN ROW" moves the pointer over that board cell; "point none" off the board.</summary>
+		static GameObject hoveredUI;
+
+		/// <summary>"point COLUMN ROW" moves the pointer over that board cell (a collider: OnMouse*
+		/// messages), "point NAME" over that interface object (pointer enter/exit events, and the
+		/// pointer counts as over the interface), "point none" off both.</summary>
 		static void PointAt(string rest)
 		{
 			string[] w = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (w[0] == "none") { Engine.PointAt(null); return; }
+			GameObject ui = w.Length == 1 && w[0] != "none" ? Named(w[0]) : null;
+			if (hoveredUI != ui)
+			{
+				if (hoveredUI) Pointer<IPointerExitHandler>(hoveredUI, h => h.OnPointerExit(Event(hoveredUI.name)));
+				hoveredUI = ui;
+				if (ui) Pointer<IPointerEnterHandler>(ui, h => h.OnPointerEnter(Event(ui.name)));
+			}
+			EventSystem.current.pointerOverUI = ui != null;
+			if (w.Length < 2) { Engine.PointAt(null); return; }
 			BoardTab tab = Board.board ? Board.board.BoardTabinColunaLinha(int.Parse(w[0]), int.Parse(w[1])) : null;
 			Engine.PointAt(tab ? tab.gameObject : throw new ArgumentException("No board cell " + rest));
+		}
+
+		/// <summary>"drag NAME C R": press on an interface object, drag it over board cell C R and
+		/// let go there, with the events Unity's event system sends.</summary>
+		static void Drag(string rest)
+		{
+			string[] w = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			GameObject source = Named(w[0]);
+			PointerEventData e = Event(w[0]);
+			PointAt(w[0]);
+			Pointer<IPointerDownHandler>(source, h => h.OnPointerDown(e));
+			Pointer<IBeginDragHandler>(source, h => h.OnBeginDrag(e));
+			Engine.Frame();
+			PointAt(w[1] + " " + w[2]);
+			for (int i = 0; i < 5; i++) { Pointer<IDragHandler>(source, h => h.OnDrag(e)); Engine.Frame(); }
+			Pointer<IEndDragHandler>(source, h => h.OnEndDrag(e));
+			Engine.Frame();
+		}
+
+		static GameObject Named(string name) => Engine.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy)
+			?? throw new ArgumentException("No active object named " + name);
+
+		static PointerEventData Event(string name) => new PointerEventData(EventSystem.current) { pointerPress = Named(name) };
+
+		static void Pointer<T>(GameObject target, Action<T> send)
+		{
+			foreach (T handler in target.GetComponents<T>()) send(handler);
 		}
 	}
 }

@@ -83,6 +83,9 @@ namespace Host
 
 			var completed = Form<formLevelCompleted>("formLevelCompleted", li, out li.formLevelCompleted);
 			completed.btContinue = Btn("btContinue", completed, level.BackToEditor).gameObject;
+			// The stars are drawn as text, so the screen shows how many were won.
+			RectTransform Star(string name) { var l = Add<TextMeshProUGUI>(name, completed); l.text = "*"; return (RectTransform)l.transform; }
+			(completed.Star1, completed.Star2, completed.Star3) = (Star("Star1"), Star("Star2"), Star("Star3"));
 			completed.lbRemainingMovements = Add<TextMeshProUGUI>("lbRemainingMovements", Go("RemainingMovements", completed));
 			completed.Objectives = new ObjectiveCompleted[4];
 			for (int i = 0; i < 4; i++) completed.Objectives[i] = Add<ObjectiveCompleted>("Objective" + (i + 1), completed);
@@ -95,8 +98,9 @@ namespace Host
 			needCoins.text = "Not enough coins";
 			outOfMoves.NeedMoreCoins = (RectTransform)needCoins.transform;
 
-			var help = Form<formHelp>("formHelp", li, out _);
+			var help = Form<formHelp>("formHelp", li, out Dialog helpDialog);
 			help.gameObject.AddComponent<Button>().onClick.AddPersistentListener(help.CloseHelp);
+			Btn("btOk", help, helpDialog, help.CloseHelp);
 			Btn("btDisableTutorial", help, help.DisableTutorial);
 
 			var unlocked = Form<PowerUpUnlocked>("formPowerUpUnlocked", li, out Dialog unlockedDialog);

@@ -46,7 +46,7 @@ namespace Host
 
 		/// <summary>One cell a column: "." hidden, "_" empty, a digit the plain token's colour, or
 		/// R rock, B big rock, G gate, I imp, * level item, K/L key/lock n, P1/P2/PA/PB power-up;
-		/// then w web, i ice, $ gold tile, m metal tile.</summary>
+		/// then w web, i ice, $ gold tile, m metal tile; ">" marks the token selected for a swap.</summary>
 		static void Grid(StringBuilder s)
 		{
 			Board b = Board.board;
@@ -74,7 +74,7 @@ namespace Host
 			if (k && k.PresoPattern == TabObstacle.Ice) cell += "i";
 			if (t.GoldTile > 0) cell += "$";
 			if (t.MetalTile > 0) cell += "m";
-			return cell;
+			return k && k == Board.board.TokenSelecionado ? ">" + cell : cell;
 		}
 
 		static string Kind(Token k)

@@ -137,7 +137,8 @@ public class BookPage : MonoBehaviour
 
     public IEnumerator AnimateNewCrystals()
     {
-
+        // A page switched to and away in the same frame has not run Start: take its save entry now.
+        UpdateCrystals();
         foreach (Image crystal in Crystals)
         {
             // Crystals past the already-animated count start at 2x scale and transparent, ready to

@@ -15,7 +15,7 @@ public class MyIAPManager : IStoreListener
         Debug.Log("Starting InApp - SOM2WAW_RemoveAds");
         ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
 
-        builder.AddProduct("SOM2WAW_RemoveAds", ProductType.NonConsumable);
+        builder.AddProduct("removeads", ProductType.NonConsumable);
         UnityPurchasing.Initialize(this, builder);
     }
 

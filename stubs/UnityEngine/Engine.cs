@@ -65,8 +65,7 @@ namespace UnityEngine
 		public static void LoadSceneNow(string name)
 		{
 			pendingScene = null;
-			foreach (GameObject g in objects.ToArray())
-				if (!g.destroyed && !g.asset && !RootOf(g).keep && g.transform.parent == null) DestroyNow(g);
+			DestroyObjects(objects.Where(g => !g.destroyed && !g.asset && !RootOf(g).keep && g.transform.parent == null).ToList());
 			activeScene = name;
 			if (!sceneBuilders.TryGetValue(name, out Action build))
 				throw new InvalidOperationException("No scene named '" + name + "' was registered.");
@@ -305,28 +304,36 @@ namespace UnityEngine
 		internal static void DestroyNow(Object o)
 		{
 			if (!o) return;
-			if (o is GameObject g)
-			{
-				foreach (Transform child in g.transform.children.ToArray()) DestroyNow(child.gameObject);
-				g.transform.parent?.children.Remove(g.transform);
-				foreach (Component c in g.components.ToArray()) DestroyComponent(c);
-				g.destroyed = true;
-				objects.Remove(g);
-			}
-			else if (o is Transform tr) DestroyNow(tr.gameObject);
-			else if (o is Component c) { DestroyComponent(c); c.gameObject.components.Remove(c); }
+			if (o is Transform tr) o = tr.gameObject;
+			if (o is GameObject g) DestroyObjects(new[] { g });
+			else if (o is Component c) { DestroyComponents(new[] { c }); c.gameObject.components.Remove(c); }
 			else o.destroyed = true;
 		}
 
-		static void DestroyComponent(Component c)
+		/// <summary>As Unity does: OnDisable on everything going, then OnDestroy, then gone.</summary>
+		static void DestroyObjects(IEnumerable<GameObject> roots)
 		{
-			if (c.destroyed) return;
-			if (c.enabledCalled) { c.enabledCalled = false; Call(c, "OnDisable"); }
-			if (c.awoken) Call(c, "OnDestroy");
-			c.destroyed = true;
-			hooks.Remove(c);
-			coroutines.RemoveAll(r => r.owner == c);
-			invokes.RemoveAll(i => i.owner == c);
+			var all = new List<GameObject>();
+			void Collect(GameObject g) { all.Add(g); foreach (Transform child in g.transform.children) Collect(child.gameObject); }
+			foreach (GameObject g in roots) Collect(g);
+			DestroyComponents(all.SelectMany(g => g.components).ToList());
+			foreach (GameObject g in roots) g.transform.parent?.children.Remove(g.transform);
+			foreach (GameObject g in all) { g.destroyed = true; objects.Remove(g); }
+		}
+
+		static void DestroyComponents(IList<Component> list)
+		{
+			foreach (Component c in list)
+				if (!c.destroyed && c.enabledCalled) { c.enabledCalled = false; Call(c, "OnDisable"); }
+			foreach (Component c in list)
+				if (!c.destroyed && c.awoken) Call(c, "OnDestroy");
+			foreach (Component c in list)
+			{
+				c.destroyed = true;
+				hooks.Remove(c);
+				coroutines.RemoveAll(r => r.owner == c);
+				invokes.RemoveAll(i => i.owner == c);
+			}
 		}
 
 		internal static void KeepOnLoad(Object o)
