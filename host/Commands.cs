@@ -58,7 +58,8 @@ namespace Host
 		/// scene (the only one of it, or the only active one), or a game class with a static member.</summary>
 		static (object target, Type type) Resolve(string name, string member)
 		{
-			var objects = Engine.Objects.Where(o => o.name == name).OrderByDescending(o => o.activeInHierarchy).ToList();
+			// A button on screen is on an active object; a value may be read from any.
+			var objects = Engine.Objects.Where(o => o.name == name && (o.activeInHierarchy || member.StartsWith("get_"))).OrderByDescending(o => o.activeInHierarchy).ToList();
 			foreach (GameObject o in objects)
 				foreach (Component c in o.GetComponents<Component>())
 					if (Find(c.GetType(), member) != null) return (c, c.GetType());
@@ -68,7 +69,7 @@ namespace Host
 			{
 				var all = Engine.Objects.SelectMany(o => o.GetComponents<Component>()).Where(type.IsInstanceOfType).ToList();
 				var active = all.Where(c => c.gameObject.activeInHierarchy).ToList();
-				var pick = active.Count == 1 ? active : all;
+				var pick = active.Count == 1 || !member.StartsWith("get_") ? active : all;
 				if (pick.Count == 1) return (pick[0], type);
 				if (pick.Count > 1) throw new ArgumentException(pick.Count + " objects hold " + name + ": name the object (" +
 					string.Join(", ", pick.Select(c => c.name)) + ")");

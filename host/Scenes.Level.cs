@@ -1,6 +1,7 @@
 // The level scene: the board with its camera and its pool of pieces and effects, and the level's
 // interface (moves, score, goals, power-up bar, tips) with its dialogs; and the goal icon prefab.
 using System;
+using System.Linq;
 using PathologicalGames;
 using TMPro;
 using UnityEngine;
@@ -16,7 +17,8 @@ namespace Host
 			Engine.RegisterPrefab("Prefabs/LevelObjective", Engine.BuildPrefab("LevelObjective", g => g.AddComponent<LevelObjective>()));
 		}
 
-		// What the board spawns from the "BoardItems" pool, with the components the code asks of each.
+		// What the board spawns from the "BoardItems" pool, with the components the code asks of each;
+		// the other effects are blank.
 		static readonly (string name, Type[] parts)[] boardItems = {
 			("Tab", new[] { typeof(BoardTab), typeof(BoxCollider2D) }),
 			("Token", new[] { typeof(Token), typeof(TokenSelecionadoEffect), typeof(BoxCollider2D) }),
@@ -25,19 +27,17 @@ namespace Host
 			("CrystalFound", new[] { typeof(SpriteRenderer) }), ("TokenMatchEffect", new[] { typeof(SpriteRenderer) }),
 			("PowerUp3", new[] { typeof(PowerUp3) }), ("BombParticle", new[] { typeof(BombParticle), typeof(ParticleSystem) }),
 			("ExplodePowerUp1Trail", new[] { typeof(ExplodePowerUp01Trail) }), ("WandParticle", new[] { typeof(WandParticle) }),
-			("TorchParticle", new[] { typeof(TorchParticle) }), ("BombParticleExplode", new[] { typeof(ParticleSystem) }),
-			("ExplodePowerUp1", new[] { typeof(ParticleSystem) }), ("ExplodePowerUp2", new[] { typeof(ParticleSystem) }),
-			("rock_break", new[] { typeof(ParticleSystem) }), ("rock_break_big", new[] { typeof(ParticleSystem) }), ("gate_break", new[] { typeof(ParticleSystem) }),
-			("web_break", new[] { typeof(ParticleSystem) }), ("ice_break", new[] { typeof(ParticleSystem) }), ("Lightning", new[] { typeof(ParticleSystem) }),
-			("Smoke", new[] { typeof(ParticleSystem) }), ("Blood", new[] { typeof(ParticleSystem) }),
+			("TorchParticle", new[] { typeof(TorchParticle) }),
 		};
+		const string blankEffects = "BombParticleExplode ExplodePowerUp1 ExplodePowerUp2 rock_break rock_break_big gate_break web_break ice_break Lightning Smoke Blood";
 		static GameObject[] boardItemPrefabs;
 
 		/// <summary>The board with its camera, and the "BoardItems" pool it spawns its pieces and
 		/// effects from (the level and the editor scenes both hold them).</summary>
 		public static Board BoardAndPool()
 		{
-			boardItemPrefabs ??= Array.ConvertAll(boardItems, i => Engine.BuildPrefab(i.name, g => { foreach (Type t in i.parts) g.AddComponent(t); }));
+			boardItemPrefabs ??= boardItems.Concat(blankEffects.Split(' ').Select(n => (name: n, parts: Type.EmptyTypes)))
+				.Select(i => Engine.BuildPrefab(i.name, g => { foreach (Type t in i.parts) g.AddComponent(t); })).ToArray();
 			var pool = Add<SpawnPool>("BoardItems");
 			foreach (GameObject prefab in boardItemPrefabs) pool.AddPrefab(prefab.transform);
 			var board = Add<Board>("Board");
@@ -49,15 +49,17 @@ namespace Host
 		static void LevelScene()
 		{
 			var level = Add<Level>("Level");
+			level.btBackToEditor = Btn("btBackToEditor", level, level.BackToEditor).gameObject;
 			BoardAndPool();
 			var li = Add<LevelInterface>("LevelInterface");
-			li.labelScore = Add<AnimatedValue>("labelScore", li);
+			Add<AnimatedValue>("labelScore", li);
 			li.HelpMask = (RectTransform)Add<ToJ.Mask>("HelpMask", li, false).transform;
 			li.ArrowHelp = Add<ArrowHelp>("ArrowHelp", li, false);
-			li.ArrowHelp.gameObject.AddComponent<Image>();
 			Add<HintArrow>("HintArrow", li);
 			Add<LevelObjectives>("LevelObjectives", li);
 			Btn("btMenu", li, li.Menu);
+			li.labelNoValidMoves = Add<TextMeshProUGUI>("labelNoValidMoves", li, false);
+			li.labelNoValidMoves.text = "No more moves: shuffling";
 
 			var score = Add<LevelScore>("LevelScore", li);
 			score.Star1Image = (RectTransform)Go("Star1Image", Add<CanvasGroup>("Star1", score)).transform;

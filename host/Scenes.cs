@@ -209,9 +209,12 @@ namespace Host
 		static void FormRemoveAds(GameObject g)
 		{
 			var r = Form<formRemoveAds>("formRemoveAds", g, out Dialog dialog);
-			r.btRemoveAds = Btn("btRemoveAds", g, dialog, r.Buy);
-			r.btAlreadyBought = Btn("btAlreadyBought", g, r.AlreadyBought);
-			Btn("btCancel", g, dialog, r.MaybeLater);
+			r.RemoveAdsCanvasGroup = Add<CanvasGroup>("RemoveAdsCanvasGroup", g);
+			r.PleaseWaitCanvasGroup = Add<CanvasGroup>("PleaseWaitCanvasGroup", g, false);
+			r.labelPleaseWait = Add<TMPro.TextMeshProUGUI>("labelPleaseWait", r.PleaseWaitCanvasGroup);
+			r.btRemoveAds = Btn("btRemoveAds", r.RemoveAdsCanvasGroup, dialog, r.Buy);
+			r.btAlreadyBought = Btn("btAlreadyBought", r.RemoveAdsCanvasGroup, r.AlreadyBought);
+			Btn("btCancel", r.RemoveAdsCanvasGroup, dialog, r.MaybeLater);
 		}
 	}
 }

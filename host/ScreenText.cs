@@ -1,5 +1,6 @@
-// What "show" prints: the active scene, the open dialogs, the texts of the visible labels and
-// fields, and on a board the grid of cells with their tokens and obstacles, moves, score and goals.
+// What "show" prints: the active scene, the open dialogs, whether the game is unlocked with the
+// ads and web pages it asked for, the texts of the visible labels and fields, and on a board the
+// grid of cells with their tokens and obstacles, moves, score and goals.
 using System.Linq;
 using System.Text;
 using DarkTonic.MasterAudio;
@@ -23,6 +24,8 @@ namespace Host
 				s.AppendLine("steam: stored " + Steamworks.SteamUserStats.StoreCount + " times; achievements " +
 					string.Join(" ", Steamworks.SteamUserStats.StoredAchievements.OrderBy(a => a)) + "; stats " +
 					string.Join(" ", Steamworks.SteamUserStats.StoredStats.OrderBy(p => p.Key).Select(p => p.Key + "=" + p.Value)));
+			if (Main.main) s.AppendLine("game: " + (Main.main.SaveData.UnlockedGame ? "unlocked" : "locked") + ", ads asked: " +
+				string.Join(" ", HeyzapAdsControl.Calls) + ", urls opened: " + string.Join(" ", Engine.OpenedUrls));
 			foreach (GameObject o in Engine.Objects.Where(o => o.activeInHierarchy && o.transform.parent == null).ToList())
 				Texts(o.transform, s);
 			if (Board.board && Board.board.Tabs != null && Board.board.gameObject.activeInHierarchy) Grid(s);
@@ -34,7 +37,7 @@ namespace Host
 			if (!t.gameObject.activeInHierarchy) return;
 			foreach (Component c in t.GetComponents<Component>())
 			{
-				string text = c is TMP_Text l ? l.text : c is TMP_InputField i ? "[" + i.text + "]" : c is Toggle g ? (g.isOn ? "[x]" : "[ ]")
+				string text = c is TMP_Text l ? (l.color.a > 0 ? l.text : null) : c is TMP_InputField i ? "[" + i.text + "]" : c is Toggle g ? (g.isOn ? "[x]" : "[ ]")
 					: c is Slider sl ? "[" + sl.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "]" : null;
 				if (c is Selectable sel && !sel.interactable) text += " (disabled)";
 				if (!string.IsNullOrEmpty(text)) s.AppendLine("  " + Path(t) + ": " + text.Replace("\n", " / "));

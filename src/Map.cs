@@ -349,6 +349,7 @@ public class Map : MonoBehaviour
         if (!Main.main.SaveData.UnlockedGame && Main.main.player.SaveData.Level >= 15)
         {
             LoadingScreen.LoadLevel("paywall");
+            return;
         }
 
         Main.main.Save();

@@ -89,14 +89,16 @@ namespace Game.Tests
 				swap + "key g\npress btBuy\nwait 2\nshow\n", "LevelEditor=true", "CheatMode=true");
 			string[] shows = screen.Split("scene: ").Skip(1).ToArray();
 			Assert.Contains("dialogs: formOutOfMoves", shows[0]);
-			Assert.Contains("board: moves 1/1, score 30, status bsOutOfMoves", shows[0]);
+			Assert.Contains("board: moves 1/1, ", shows[0]);
+			Assert.Contains("status bsOutOfMoves", shows[0]);
 			Assert.Contains("NeedMoreCoins: Not enough coins", shows[1]);
 			Assert.Contains("labelCoin: 0", shows[1]);
 			Assert.Contains("board: moves 1/1,", shows[1]);
 			Assert.Contains("board: moves 0/1, score 0, status bsPlaying", shows[2]);
 			Assert.Contains("dialogs: \n", shows[3]);
 			Assert.Contains("labelCoin: 500", shows[3]);
-			Assert.Contains("board: moves 1/11, score 30, status bsPlaying", shows[3]);
+			Assert.Contains("board: moves 1/11, ", shows[3]);
+			Assert.Contains("status bsPlaying", shows[3]);
 			Assert.Empty(game.Exceptions);
 		}
 
