@@ -53,7 +53,7 @@ namespace Host
 		static void Grid(StringBuilder s)
 		{
 			Board b = Board.board;
-			s.AppendLine("board: moves " + b.Statistics.Movements + "/" + b.Info.MovementsLimit + ", score " + b.Statistics.Score + ", status " + b.Status);
+			s.AppendLine("board: moves " + b.Statistics.Movements + "/" + b.Info.MovementsLimit + ", score " + b.Statistics.Score + ", status " + b.Status + ", level " + b.Info.Level + (b.Info.Expert ? " expert" : " casual"));
 			s.Append("     ");
 			for (int c = 0; c < b.Info.TotalColunas; c++) s.Append(c.ToString().PadLeft(4));
 			s.AppendLine();

@@ -50,5 +50,16 @@ namespace Game.Tests
 			Assert.Contains("dialogs: formQuitGame(Clone)\n", screen);
 			Assert.EndsWith("(quit)\n", screen);
 		}
+	
+
+		[Fact]
+		public void ChangingTheDifficultyInsideALevelRestartsItInTheNewOne()
+		{
+			var game = new GameRun();
+			string screen = game.Play(GameRun.NewPlayer + "LoadingScreen.LoadLevel level\nwait 8\nLevelInterface.Options\nwait 1\n" +
+				"interfaceOptions.ChangeGameMode\nwait 1\nset cbExpert on\nformGameMode.Ok\nwait 1\ninterfaceOptions.Ok\nwait 9\nshow\n");
+			Assert.Contains("level 1 expert\n", screen);
+			Assert.Contains("board: moves 0/", screen);
+		}
 	}
 }
