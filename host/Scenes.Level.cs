@@ -14,7 +14,13 @@ namespace Host
 		static partial void RegisterLevel()
 		{
 			Engine.RegisterScene("level", LevelScene);
-			Engine.RegisterPrefab("Prefabs/LevelObjective", Engine.BuildPrefab("LevelObjective", g => g.AddComponent<LevelObjective>()));
+			Engine.RegisterPrefab("Prefabs/LevelObjective", Engine.BuildPrefab("LevelObjective", g =>
+			{
+				// The hover tip holds its text and starts hidden; a plain goal has no item ("" as Unity's serializer leaves it).
+				var o = g.AddComponent<LevelObjective>();
+				o.HelpText = Add<TextMeshProUGUI>("HelpText", o.Help = Add<CanvasGroup>("Help", g, false));
+				o.ObjectiveItem = new BoardLevelItem { Item = "" };
+			}));
 		}
 
 		// What the board spawns from the "BoardItems" pool, with the components the code asks of each;
@@ -29,7 +35,7 @@ namespace Host
 			("ExplodePowerUp1Trail", new[] { typeof(ExplodePowerUp01Trail) }), ("WandParticle", new[] { typeof(WandParticle) }),
 			("TorchParticle", new[] { typeof(TorchParticle) }),
 		};
-		const string blankEffects = "BombParticleExplode ExplodePowerUp1 ExplodePowerUp2 rock_break rock_break_big gate_break web_break ice_break Lightning Smoke Blood";
+		const string blankEffects = "BombParticleExplode ExplodePowerUp1 ExplodePowerUp2 rock_break rock_break_big gate_break web_break ice_break Lightning Smoke Blood Teia";
 		static GameObject[] boardItemPrefabs;
 
 		/// <summary>The board with its camera, and the "BoardItems" pool it spawns its pieces and
@@ -53,13 +59,25 @@ namespace Host
 			BoardAndPool();
 			var li = Add<LevelInterface>("LevelInterface");
 			Add<AnimatedValue>("labelScore", li);
+			Add<TextMeshProUGUI>("Sign", li.MovementsLeftInfinity = Add<Image>("MovementsLeftInfinity", li)).text = "∞";
 			li.HelpMask = (RectTransform)Add<ToJ.Mask>("HelpMask", li, false).transform;
 			li.ArrowHelp = Add<ArrowHelp>("ArrowHelp", li, false);
-			Add<HintArrow>("HintArrow", li);
+			// The hint arrow starts active (its Awake makes it the board's) but hidden, until the board shows a hint.
+			var hint = Add<HintArrow>("HintArrow", li);
+			(hint.TickCount, hint.Arrow) = (6, Add<SpriteRenderer>("Arrow", hint));
+			hint.Arrow.color = new Color(1, 1, 1, 0);
 			Add<LevelObjectives>("LevelObjectives", li);
 			Btn("btMenu", li, li.Menu);
 			li.labelNoValidMoves = Add<TextMeshProUGUI>("labelNoValidMoves", li, false);
 			li.labelNoValidMoves.text = "No more moves: shuffling";
+			// The spiders a level wakes (Info.Spiders): each throws webs on the board; fire and smoke show when it burns.
+			for (int i = 1; i <= 2; i++)
+			{
+				var spider = Add<Spider>("Spider" + i, li);
+				spider.AranhaNumero = i;
+				spider.gameObject.AddComponent<SpriteRenderer>();
+				(spider.Fire, spider.Smoke) = (Go("Fire", spider, false), Go("Smoke", spider, false));
+			}
 
 			var score = Add<LevelScore>("LevelScore", li);
 			score.Star1Image = (RectTransform)Go("Star1Image", Add<CanvasGroup>("Star1", score)).transform;
@@ -67,11 +85,15 @@ namespace Host
 			score.Star3Image = (RectTransform)Go("Star3Image", Add<CanvasGroup>("Star3", score)).transform;
 
 			var bar = Add<LevelPowerUpBar>("LevelPowerUpBar", li);
+			bar.HelpDescription = Add<TextMeshProUGUI>("HelpDescription", bar.Help = Add<CanvasGroup>("Help", bar));
 			foreach (LevelPowerUps kind in new[] { LevelPowerUps.Hammer, LevelPowerUps.Lightning, LevelPowerUps.Stake, LevelPowerUps.Torch, LevelPowerUps.Wand, LevelPowerUps.Whirlwind })
 			{
 				var p = Add<LevelPowerUp>("PowerUp_" + kind, bar);
 				p.PowerUp = kind;
 				p.btUpgrade = Btn("btUpgrade", p, p.Upgrade).gameObject;
+				// The level pips are drawn as text, so the screen shows a power-up's level.
+				GameObject Pip(string name) { var l = Add<TextMeshProUGUI>(name, p); l.text = "*"; return l.gameObject; }
+				(p.Level1, p.Level2, p.Level3) = (Pip("Level1"), Pip("Level2"), Pip("Level3"));
 				bar.LevelPowerUpList.Add(p);
 			}
 
@@ -113,6 +135,11 @@ namespace Host
 			var upgrade = Form<PowerUpUpgrade>("formUpgradePowerUp", li, out Dialog upgradeDialog);
 			upgrade.btBuy = (RectTransform)Btn("btBuy", upgrade, upgrade.Buy).transform;
 			Btn("btCancel", upgrade, upgradeDialog, () => Dialogs.CloseDialog(upgradeDialog));
+			var upgradeCoins = Add<TextMeshProUGUI>("NeedMoreCoins", upgrade, false);
+			upgradeCoins.text = "Need more coins";
+			upgrade.NeedMoreCoins = (RectTransform)upgradeCoins.transform;
+			Btn("btOk", Form<HelpBonusPowerUp>("formHelpBonusPowerUpCasual", li, out li.formHelpBonusPowerUpCasual), li.formHelpBonusPowerUpCasual, () => Dialogs.CloseDialog(li.formHelpBonusPowerUpCasual));
+			Btn("btOk", Form<HelpBonusPowerUp>("formHelpBonusPowerUpExpert", li, out li.formHelpBonusPowerUpExpert), li.formHelpBonusPowerUpExpert, () => Dialogs.CloseDialog(li.formHelpBonusPowerUpExpert));
 		}
 	}
 }

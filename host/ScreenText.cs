@@ -38,34 +38,65 @@ namespace Host
 			foreach (Component c in t.GetComponents<Component>())
 			{
 				string text = c is TMP_Text l ? (l.color.a > 0 ? l.text : null) : c is TMP_InputField i ? "[" + i.text + "]" : c is Toggle g ? (g.isOn ? "[x]" : "[ ]")
-					: c is Slider sl ? "[" + sl.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "]" : null;
+					: c is Slider sl ? "[" + sl.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "]" : Mark(c);
 				if (c is Selectable sel && !sel.interactable) text += " (disabled)";
 				if (!string.IsNullOrEmpty(text)) s.AppendLine("  " + Path(t) + ": " + text.Replace("\n", " / "));
 			}
 			foreach (Transform child in t) Texts(child, s);
 		}
 
+		/// <summary>What a tip points with, and pictures that stand for something: the tip's
+		/// character, its mask and arrow, the hint arrow's cell, the score's hover tip, a met goal's picture.</summary>
+		static string Mark(Component c) => c switch
+		{
+			formHelp h => "character " + (h.Char2.gameObject.activeSelf ? 2 : h.Char3.gameObject.activeSelf ? 3 : 0),
+			ToJ.Mask m when m.isMaskingEnabled => "mask at " + V(((RectTransform)m.transform).anchoredPosition) + " size " + V(((RectTransform)m.transform).sizeDelta),
+			ArrowHelp a => "arrow at " + V(a.transform.position) + " turned " + Mathf.RoundToInt(a.transform.localEulerAngles.z),
+			HintArrow h when Board.board && Board.board.Tabs != null => "pointing " + h.Direction + " from cell " + HintCell(h),
+			LevelScore l when l.MovesHint.alpha > 0 => "moves hint shown",
+			ObjectiveCompleted o when o.transform.localScale.x > 0 && o.spriteObjective.sprite => o.spriteObjective.sprite.name,
+			_ => null,
+		};
+
+		static string V(Vector3 v) => "(" + Mathf.RoundToInt(v.x) + "," + Mathf.RoundToInt(v.y) + ")";
+
+		// The arrow bobs up to 50 units from its token towards the swap: the token nearest the middle of that way.
+		static string HintCell(HintArrow h)
+		{
+			Vector3 d = h.Direction == HintArrowDirection.Right ? Vector3.right : h.Direction == HintArrowDirection.Left ? Vector3.left : h.Direction == HintArrowDirection.Up ? Vector3.up : Vector3.down;
+			Vector3 p = h.transform.position - d * 25;
+			BoardTab t = Board.board.Tabs.Cast<BoardTab>().Where(b => b && b.Token).OrderBy(b => Vector2.Distance(b.Token.transform.position, p)).FirstOrDefault();
+			return t ? t.Coluna + " " + t.Linha : "?";
+		}
+
 		static string Path(Transform t) => t.parent == null ? t.name : t.parent.name + "/" + t.name;
 
 		/// <summary>One cell a column: "." hidden, "_" empty, a digit the plain token's colour, or
-		/// R rock, B big rock, G gate, I imp, * level item, K/L key/lock n, P1/P2/PA/PB power-up;
-		/// then w web, i ice, $ gold tile, m metal tile; ">" marks the token selected for a swap.</summary>
+		/// R rock, B big rock, G gate, I imp, * level item, K/L key/lock n, P1/P2/PA/PB power-up,
+		/// Ha/Li/St/To/Wa/Wh power-up item; then w web, i ice, $ gold tile, m metal tile; ">" marks
+		/// the token selected for a swap. The editor adds e empty at start, n no spawn, #n door n,
+		/// and the board's objectives.</summary>
 		static void Grid(StringBuilder s)
 		{
 			Board b = Board.board;
 			s.AppendLine("board: moves " + b.Statistics.Movements + "/" + b.Info.MovementsLimit + ", score " + b.Statistics.Score + ", status " + b.Status + ", level " + b.Info.Level + (b.Info.Expert ? " expert" : " casual"));
 			s.Append("     ");
-			for (int c = 0; c < b.Info.TotalColunas; c++) s.Append(c.ToString().PadLeft(4));
+			int w = b.EditorMode ? 6 : 4;
+			for (int c = 0; c < b.Info.TotalColunas; c++) s.Append(c.ToString().PadLeft(w));
 			s.AppendLine();
 			for (int r = 0; r < b.Info.TotalLinhas; r++)
 			{
 				s.Append(r.ToString().PadLeft(5));
-				for (int c = 0; c < b.Info.TotalColunas; c++) s.Append(Cell(b.Tabs[c, r]).PadLeft(4));
+				for (int c = 0; c < b.Info.TotalColunas; c++) s.Append(Cell(b.Tabs[c, r]).PadLeft(w));
 				s.AppendLine();
 			}
-			var goals = LevelObjectives.instance ? LevelObjectives.instance.Objectives.Where(o => o) : Enumerable.Empty<LevelObjective>();
+			if (b.EditorMode) s.AppendLine("objectives: " + string.Join(", ", typeof(BoardObjectives).GetFields().Select(f => (f.Name, o: (BoardObjective)f.GetValue(b.Objectives)))
+				.Where(p => p.o.Qtde > 0).Select(p => (string.IsNullOrEmpty(p.o.spriteId) ? p.Name : p.o.spriteId) + " " + p.o.Qtde)
+				.Concat(b.LevelItems.Items.Where(i => i.Qtde > 0).Select(i => i.Item + " " + i.Qtde))));
+			// In the panel's order (the board shuffles the list when it drops an item).
+			var goals = LevelObjectives.instance ? LevelObjectives.instance.Objectives.Where(o => o).OrderBy(o => o.transform.GetSiblingIndex()) : Enumerable.Empty<LevelObjective>();
 			s.AppendLine("goals: " + string.Join(", ", goals.Select(o => (o.ObjectiveSprite.sprite ? o.ObjectiveSprite.sprite.name : "?") + " " +
-				(o.ObjectiveType == ObjectiveType.Objetive ? o.Objective.QtdeCompleted + "/" + o.Objective.Qtde : o.ObjectiveItem.QtdeCompleted + "/" + o.ObjectiveItem.Qtde))));
+				(o.ObjectiveType == ObjectiveType.Objetive ? o.Objective.QtdeCompleted + "/" + o.Objective.Qtde : o.ObjectiveItem.QtdeCompleted + "/" + o.ObjectiveItem.Qtde) + (o.Completed.activeSelf ? " done" : ""))));
 		}
 
 		static string Cell(BoardTab t)
@@ -77,6 +108,7 @@ namespace Host
 			if (k && k.PresoPattern == TabObstacle.Ice) cell += "i";
 			if (t.GoldTile > 0) cell += "$";
 			if (t.MetalTile > 0) cell += "m";
+			if (Board.board.EditorMode) cell += (t.Emptyatstart ? "e" : "") + (t.NoSpawn ? "n" : "") + (t.Locked > 0 ? "#" + t.Locked : "");
 			return k && k == Board.board.TokenSelecionado ? ">" + cell : cell;
 		}
 
@@ -85,7 +117,7 @@ namespace Host
 			TipoToken tipo = k.Info.TipoToken;
 			switch (tipo)
 			{
-				case TipoToken.Token: return k.TokenID.ToString();
+				case TipoToken.Token: return k.PresoPattern == TabObstacle.BigRock ? "B" : k.TokenID.ToString();
 				case TipoToken.Rock: return "R";
 				case TipoToken.Gate: return "G";
 				case TipoToken.Imp: return "I";
@@ -98,7 +130,7 @@ namespace Host
 			if (tipo >= TipoToken.Key1 && tipo <= TipoToken.Key4) return "K" + (tipo - TipoToken.Key1 + 1);
 			if (tipo >= TipoToken.Lock1 && tipo <= TipoToken.Lock4) return "L" + (tipo - TipoToken.Lock1 + 1);
 			if (tipo >= TipoToken.Bigrock_01 && tipo <= TipoToken.Bigrock_08 || k.PresoPattern == TabObstacle.BigRock) return "B";
-			return tipo.ToString().Substring(0, 2);
+			return tipo.ToString().Substring(tipo.ToString().StartsWith("PowerUp") ? 7 : 0, 2);
 		}
 	}
 }

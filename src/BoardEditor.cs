@@ -909,10 +909,10 @@ public class BoardEditor : MonoBehaviour
 		{
 			Main.main.player.SaveData.Level++;
 			// If no level exists with the next number, the counter is rolled back and the current
-			// board stays cleared.
+			// level is loaded again.
 			if (!BoardSaveLoad.Load(Main.main.player.SaveData.Level, true))
 			{
-				Main.main.player.SaveData.Level--;
+				BoardSaveLoad.Load(--Main.main.player.SaveData.Level, true);
 			}
 		}
 		else
@@ -920,7 +920,7 @@ public class BoardEditor : MonoBehaviour
 			Main.main.player.SaveData.Level++;
 			if (!BoardSaveLoad.Load(Main.main.player.SaveData.Level, false))
 			{
-				Main.main.player.SaveData.Level--;
+				BoardSaveLoad.Load(--Main.main.player.SaveData.Level, false);
 			}
 		}
 	}
@@ -940,7 +940,7 @@ public class BoardEditor : MonoBehaviour
 			Main.main.player.SaveData.Level--;
 			if (!BoardSaveLoad.Load(Main.main.player.SaveData.Level, true))
 			{
-				Main.main.player.SaveData.Level++;
+				BoardSaveLoad.Load(++Main.main.player.SaveData.Level, true);
 			}
 		}
 		else
@@ -948,7 +948,7 @@ public class BoardEditor : MonoBehaviour
 			Main.main.player.SaveData.Level--;
 			if (!BoardSaveLoad.Load(Main.main.player.SaveData.Level, false))
 			{
-				Main.main.player.SaveData.Level++;
+				BoardSaveLoad.Load(++Main.main.player.SaveData.Level, false);
 			}
 		}
 	}

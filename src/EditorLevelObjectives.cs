@@ -29,7 +29,7 @@ public class EditorLevelObjectives : MonoBehaviour {
             // Zero-scaled entries are skipped and leave no gap in the list.
             if (Objective.transform.localScale != Vector3.zero)
             {
-                if (Objective.GetComponent<EditorBoardObjective>().Objective.Qtde > 0)
+                if (Objective.GetComponent<EditorBoardObjective>().Objective?.Qtde > 0)
                 { 
                     Board.board.Info.TotalObjectivesNoLevelItem++;            
                 }

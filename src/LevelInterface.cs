@@ -366,6 +366,7 @@ public class LevelInterface : MonoBehaviour {
 				}
 			} else if (Board.board.Objectives.GoldTile.QtdeCompleted > 0 && Main.main.player.SaveData.Level == 4 && CheckNeedShowHelp(2, new string[] { "help_goldencoin" }, 100, 152, delegate () {
 				HideHelpMask();
+				HideArrowHelp();
 			})) {
 				ShowHelpMask(new Vector2(-536, 238), new Vector2(300, 300));
 				ShowArrowHelp(new Vector3(-434, 235), new Vector2(0, 50), new Vector3(0, 0, -90));
@@ -439,6 +440,7 @@ public class LevelInterface : MonoBehaviour {
 					}
 				}
 			} else if (Main.main.player.SaveData.Level == 19 && CheckNeedShowHelp(3, new string[] { "help_spider" }, 0, -50, delegate () {
+				HideHelpMask();
 				HideArrowHelp();
 			})) {
 				ShowArrowHelp(new Vector3(-255, 215), new Vector2(0, 50), new Vector3(0, 0, -90));

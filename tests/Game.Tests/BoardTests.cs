@@ -40,16 +40,16 @@ namespace Game.Tests
 		public void PlayingTheFirstLevelASwapThatMakesALineScoresAndRefillsAndOneThatMakesNoneIsUndone()
 		{
 			var game = new GameRun();
-			string screen = game.Play(Player() + Play + "show\nclick 1 1\nclick 2 1\nwait 1\nshow\nclick 5 1\nclick 6 1\nwait 3\nshow\n");
+			string screen = game.Play(Player() + Play + "show\nclick 2 1\nclick 3 1\nwait 1\nshow\nclick 3 7\nclick 4 7\nwait 3\nshow\n");
 			string[] boards = screen.Split("board: ").Skip(1).ToArray();
 			Assert.StartsWith("moves 0/20, score 0, status bsPlaying", boards[0]);
-			Assert.Contains("    1   .   5   1   4   4   5   1   2   .\n", boards[0]);
-			Assert.Contains("goals: token1 0/15", boards[0]);
+			Assert.Contains("    1   .   .   2   4   5   3   2   4   .\n", boards[0]);
+			Assert.Contains("goals: token1 0/10, gate 0/2", boards[0]);
 			Assert.StartsWith("moves 0/20, score 0", boards[1]);
-			Assert.Contains("    1   .   5   1   4   4   5   1   2   .\n", boards[1]);
+			Assert.Contains("    1   .   .   2   4   5   3   2   4   .\n", boards[1]);
 			Assert.StartsWith("moves 1/20, score ", boards[2]);
 			Assert.DoesNotContain("score 0,", boards[2]);
-			Assert.Contains("goals: token1 3/15", boards[2]);
+			Assert.Contains("token1 3/10", boards[2]);
 			Assert.DoesNotContain("_", boards[2]);
 			Assert.Contains("MovementsLeftLabel: 19", screen);
 			Assert.Empty(game.Exceptions);
