@@ -33,7 +33,7 @@ namespace Host
 				case "press": Press(rest); break;
 				case "type": case "set": Set(rest); break;
 				case "point": PointAt(rest); Engine.Frame(); break;
-				case "tap": Pointer<IPointerDownHandler>(Named(rest), h => h.OnPointerDown(Event(rest))); Engine.Frame(); break;
+				case "tap": GameObject tapped = Named(rest); Deliver(() => Pointer<IPointerDownHandler>(tapped, h => h.OnPointerDown(Event(tapped)))); break;
 				case "drag": Drag(rest); break;
 				case "click":
 					if (rest.Length > 0) { PointAt(rest); Engine.Frame(); }
@@ -95,9 +95,19 @@ namespace Host
 			for (int i = 0; i < ps.Length; i++)
 				values[i] = i < args.Length ? Convert(i == ps.Length - 1 && ps[i].ParameterType == typeof(string) ? string.Join(" ", args.Skip(i)) : args[i], ps[i].ParameterType)
 					: ps[i].DefaultValue;
-			object result = m.Invoke(m.IsStatic ? null : target, values);
-			if (result is System.Collections.IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
-			else if (m.ReturnType != typeof(void)) output.WriteLine("= " + result);
+			if (m.ReturnType != typeof(void) && !(m.ReturnType == typeof(System.Collections.IEnumerator))) { output.WriteLine("= " + m.Invoke(m.IsStatic ? null : target, values)); return; }
+			// A button is pressed during a frame, before Update, as Unity delivers clicks.
+			Deliver(() =>
+			{
+				object result = m.Invoke(m.IsStatic ? null : target, values);
+				if (result is System.Collections.IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
+			});
+		}
+
+		static void Deliver(Action input)
+		{
+			Engine.Deliver(() => { try { input(); } catch (TargetInvocationException e) { Debug.LogException(e.InnerException); } });
+			Engine.Frame();
 		}
 
 		static object Convert(string s, Type t)
@@ -114,7 +124,7 @@ namespace Host
 			Button b = Engine.Objects.Where(o => o.name == name && o.activeInHierarchy).Select(o => o.GetComponent<Button>()).FirstOrDefault(x => x != null)
 				?? throw new ArgumentException("No active button named " + name);
 			if (!b.interactable) throw new ArgumentException(name + " is disabled");
-			b.onClick.Invoke();
+			Deliver(b.onClick.Invoke);
 		}
 
 		/// <summary>"set Target.field value": an input field takes the text, a toggle on/off and a
@@ -142,9 +152,9 @@ namespace Host
 				.FirstOrDefault(c => c is TMP_InputField || c is Toggle || c is Slider) ?? throw new ArgumentException("No field named " + w[0]);
 			switch (field)
 			{
-				case TMP_InputField i: i.text = value; break;
-				case Toggle t: t.isOn = (bool)Convert(value, typeof(bool)); break;
-				case Slider s: s.value = Number(value); break;
+				case TMP_InputField i: Deliver(() => i.text = value); break;
+				case Toggle t: Deliver(() => t.isOn = (bool)Convert(value, typeof(bool))); break;
+				case Slider s: Deliver(() => s.value = Number(value)); break;
 			}
 		}
 
@@ -159,9 +169,10 @@ namespace Host
 			GameObject ui = w.Length == 1 && w[0] != "none" ? Named(w[0]) : null;
 			if (hoveredUI != ui)
 			{
-				if (hoveredUI) Pointer<IPointerExitHandler>(hoveredUI, h => h.OnPointerExit(Event(hoveredUI.name)));
+				GameObject left = hoveredUI;
+				if (left) Engine.Deliver(() => Pointer<IPointerExitHandler>(left, h => h.OnPointerExit(Event(left))));
 				hoveredUI = ui;
-				if (ui) Pointer<IPointerEnterHandler>(ui, h => h.OnPointerEnter(Event(ui.name)));
+				if (ui) Engine.Deliver(() => Pointer<IPointerEnterHandler>(ui, h => h.OnPointerEnter(Event(ui))));
 			}
 			EventSystem.current.pointerOverUI = ui != null;
 			if (w.Length < 2) { Engine.PointAt(null); return; }
@@ -175,21 +186,18 @@ namespace Host
 		{
 			string[] w = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			GameObject source = Named(w[0]);
-			PointerEventData e = Event(w[0]);
+			PointerEventData e = Event(source);
 			PointAt(w[0]);
-			Pointer<IPointerDownHandler>(source, h => h.OnPointerDown(e));
-			Pointer<IBeginDragHandler>(source, h => h.OnBeginDrag(e));
-			Engine.Frame();
+			Deliver(() => { Pointer<IPointerDownHandler>(source, h => h.OnPointerDown(e)); Pointer<IBeginDragHandler>(source, h => h.OnBeginDrag(e)); });
 			PointAt(w[1] + " " + w[2]);
-			for (int i = 0; i < 5; i++) { Pointer<IDragHandler>(source, h => h.OnDrag(e)); Engine.Frame(); }
-			Pointer<IEndDragHandler>(source, h => h.OnEndDrag(e));
-			Engine.Frame();
+			for (int i = 0; i < 5; i++) Deliver(() => Pointer<IDragHandler>(source, h => h.OnDrag(e)));
+			Deliver(() => Pointer<IEndDragHandler>(source, h => h.OnEndDrag(e)));
 		}
 
 		static GameObject Named(string name) => Engine.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy)
 			?? throw new ArgumentException("No active object named " + name);
 
-		static PointerEventData Event(string name) => new PointerEventData(EventSystem.current) { pointerPress = Named(name) };
+		static PointerEventData Event(GameObject target) => new PointerEventData(EventSystem.current) { pointerPress = target };
 
 		static void Pointer<T>(GameObject target, Action<T> send)
 		{

@@ -26,7 +26,7 @@ namespace UnityEngine
 		static AsyncOperation pendingAsync;
 		static readonly List<(Object obj, float at)> toDestroy = new List<(Object, float)>();
 		static readonly List<Invocation> invokes = new List<Invocation>();
-		static readonly List<(Action action, float at)> later = new List<(Action, float)>();
+		static readonly List<(Action action, float at, int frame)> later = new List<(Action, float, int)>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static float fixedAccumulator;
 		static GameObject hovered, hoverTarget;
@@ -483,6 +483,7 @@ namespace UnityEngine
 			Time.time += dt;
 
 			MouseEvents();
+			foreach (Action input in inputs.ToArray()) { inputs.Remove(input); Run(input); }
 			foreach (Component c in snapshot)
 				if (c.started && Runs(c)) { var h = HooksOf(c); if (h.Update != null) Run(h.Update); }
 
@@ -577,8 +578,8 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour owner, string name) => invokes.RemoveAll(i => i.owner == owner && (name == null || i.name == name));
 		internal static bool IsInvoking(MonoBehaviour owner, string name) => invokes.Any(i => i.owner == owner && i.name == name);
 
-		/// <summary>Runs an action after this many seconds of real time, on the frame loop.</summary>
-		public static void RunLater(Action action, float seconds = 0) => later.Add((action, Time.realtimeSinceStartup + seconds));
+		/// <summary>Runs an action after this many seconds of real time, on a later frame.</summary>
+		public static void RunLater(Action action, float seconds = 0) => later.Add((action, Time.realtimeSinceStartup + seconds, Time.frameCount));
 
 		static void RunTimers()
 		{
@@ -587,10 +588,14 @@ namespace UnityEngine
 				if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
 				if (i.owner) CallMessage(i.owner, i.name, null);
 			}
-			foreach (var l in later.Where(l => l.at <= Time.realtimeSinceStartup).ToArray()) { later.Remove(l); Run(l.action); }
+			foreach (var l in later.Where(l => l.at <= Time.realtimeSinceStartup && l.frame < Time.frameCount).ToArray()) { later.Remove(l); Run(l.action); }
 		}
 
 		// ---- input -------------------------------------------------------------------------
+
+		static readonly List<Action> inputs = new List<Action>();
+		/// <summary>Delivers a click or other interface input on the next frame, before Update, as Unity does.</summary>
+		public static void Deliver(Action input) => inputs.Add(input);
 
 		/// <summary>Points the mouse at an object (a board cell's collider), or at nothing.</summary>
 		public static void PointAt(GameObject target) => hoverTarget = target;

@@ -111,7 +111,13 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static Resolution currentResolution { get; set; } = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
-		public static bool fullScreen { get; set; } = true;
+		static bool full = true;
+		/// <summary>Full screen shows the monitor's resolution.</summary>
+		public static bool fullScreen
+		{
+			get => full;
+			set { full = value; if (value) { width = currentResolution.width; height = currentResolution.height; } }
+		}
 		public static int width { get; private set; } = 1920;
 		public static int height { get; private set; } = 1080;
 		public static void SetResolution(int w, int h, bool full)

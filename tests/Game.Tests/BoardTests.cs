@@ -16,14 +16,14 @@ namespace Game.Tests
 		/// <summary>A level of the test's own, read from the data folder (LevelEditor on): rows of
 		/// token colours inside the reserved ring. New tokens are colours 2-5 only, so every token1
 		/// counted by the goal "token1 N/50" was placed by the test.</summary>
-		static GameRun Level(string rows, int limit = 20, int goal = 50, string stars = "20,16,14", bool expert = false)
+		static GameRun Level(string rows, int limit = 20, int goal = 50, string stars = "20,16,14", bool expert = false, bool refill = true)
 		{
 			var game = new GameRun();
 			string[] r = rows.Split(',');
 			int[] s = stars.Split(',').Select(int.Parse).ToArray();
 			var level = new
 			{
-				BoardTabs = r.SelectMany((row, l) => row.Select((colour, c) => new { Linha = l + 1, Coluna = c + 1, Token = "token" + colour })),
+				BoardTabs = r.SelectMany((row, l) => row.Select((colour, c) => new { Linha = l + 1, Coluna = c + 1, Token = "token" + colour, NoSpawn = !refill })),
 				Configuration = new { FadeOutSpeed = 5, QuedaSpeed = 400 },
 				Info = new { AvailableTokens = new[] { "token2", "token3", "token4", "token5" }, TabHeight = 80, TabWidth = 80, TotalColunas = r[0].Length + 2,
 					TotalLinhas = r.Length + 2, MovementsLimit = limit, Star1Moves = s[0], Star2Moves = s[1], Star3Moves = s[2] },
@@ -111,7 +111,8 @@ namespace Game.Tests
 		[InlineData("34245,21134,55213,43524,32432", "3 3 3 4", false, "moves 1/20", "token1 3/50", null)]
 		public void ASwapRemovesItsLinesAndTheirCascadesAndALineOfFourOrMoreLeavesAPowerUp(string rows, string swap, bool expert, string moves, string goal, string powerUp)
 		{
-			var game = Level(rows, expert: expert);
+			// Nothing drops in, so what falls and matches is the test's own board.
+			var game = Level(rows, expert: expert, refill: false);
 			string[] cells = swap.Split(' ');
 			string screen = game.Play(Player(expert ? "set cbExpert on\n" : "") + Play + $"click {cells[0]} {cells[1]}\nclick {cells[2]} {cells[3]}\nwait 4\nshow\n", "LevelEditor=true");
 			string grid = LastGrid(screen);

@@ -140,8 +140,9 @@ namespace Game.Tests
 		[InlineData("PB", false, 6)]
 		public void APowerUpTokenTappedTwiceBreaksTheGatesInItsReach(string powerUp, bool expert, int gates)
 		{
+			// Nothing drops in (~), so no new line breaks a gate beside it.
 			string row = "G G G G G G G";
-			var game = Level(string.Join("/", Enumerable.Repeat(row, 3)) + "/G G G " + powerUp + " G G G/" + string.Join("/", Enumerable.Repeat(row, 3)), "Gate 99", expert: expert);
+			var game = Level("G~ G~ G~ G~ G~ G~ G~/" + string.Join("/", Enumerable.Repeat(row, 2)) + "/G G G " + powerUp + " G G G/" + string.Join("/", Enumerable.Repeat(row, 3)), "Gate 99", expert: expert);
 			string[] s = Run(game, Play + "click 4 4\nclick 4 4\nwait 4\nshow\n", expert);
 			Assert.Contains($"goals: gate {gates}/99", s[0]);
 		}
