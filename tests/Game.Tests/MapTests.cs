@@ -48,9 +48,10 @@ namespace Game.Tests
 			// Level 4 is the frontier, though completed (a replay): it looks selected, with no stars.
 			game.WriteSave(Save("\"Level\":2,\"UnlockedLevel\":4,\"PlayerDialog\":{\"Dialogs\":[\"dialog1\",\"dialog3\"]},\"Levels\":[" +
 				"{\"Level\":1,\"_Completed\":true,\"_Stars\":3},{\"Level\":2,\"_Completed\":true,\"_Stars\":1},{\"Level\":4,\"_Completed\":true,\"_Stars\":2}]"));
-			string screen = game.Play(ToMap + "show\nMapLevel1.get_sprite\nMapLevel4.get_sprite\nMapLevel5.get_sprite\n" +
+			string screen = game.Play(ToMap + "point MapLevel2\nwait 1\nshow\nMapLevel1.get_sprite\nMapLevel4.get_sprite\nMapLevel5.get_sprite\n" +
 				"press MapLevel5\nwait 0.1\nshow\npress MapLevel1\nwait 0.1\nshow\npress MapLevel1\nwait 6\nshow\n");
 			string[] s = screen.Split("scene: ");
+			Assert.Contains("labelLevelInfo: Level <color=white>2</color>", s[1]); // hovering shows its info
 			Assert.Contains("MapLevel1/Star3: *", s[1]);
 			Assert.Contains("MapLevel2/Star1: *", s[1]);
 			Assert.DoesNotContain("MapLevel2/Star2", s[1]);
