@@ -1,6 +1,7 @@
 // Plain stand-in for the game's ad wrapper: the ad network cannot be had here, so each call is
 // only noted in Calls and no ad is shown.
 using System.Collections.Generic;
+
 public static class HeyzapAdsControl
 {
     public static readonly List<string> Calls = new List<string>();
