@@ -115,7 +115,9 @@ namespace Host
 
 		static void LoadingObjects()
 		{
-			Add<Loading>("Loading");
+			var loading = Add<Loading>("Loading");
+			loading.FillBar = Add<Image>("FillBar", loading);
+			loading.FillBar.fillAmount = 0;
 			Add<LoadingScreen>("LoadingScreen");
 		}
 

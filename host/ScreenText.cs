@@ -50,6 +50,7 @@ namespace Host
 		static string Mark(Component c) => c switch
 		{
 			formHelp h => "character " + (h.Char2.gameObject.activeSelf ? 2 : h.Char3.gameObject.activeSelf ? 3 : 0),
+			Image i when Loading.instance && i == Loading.instance.FillBar => "filled " + Mathf.RoundToInt(i.fillAmount * 100) + "%",
 			ToJ.Mask m when m.isMaskingEnabled => "mask at " + V(((RectTransform)m.transform).anchoredPosition) + " size " + V(((RectTransform)m.transform).sizeDelta),
 			ArrowHelp a => "arrow at " + V(a.transform.position) + " turned " + Mathf.RoundToInt(a.transform.localEulerAngles.z),
 			HintArrow h when Board.board && Board.board.Tabs != null => "pointing " + h.Direction + " from cell " + HintCell(h),
