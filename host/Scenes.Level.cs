@@ -98,7 +98,7 @@ namespace Host
 			}
 
 			var menu = Form<formMenu>("formMenu", li, out li.formMenu);
-			Btn("btClose", menu, li.formMenu, () => Dialogs.CloseDialog(li.formMenu));
+			CloseButton(li.formMenu);
 			Btn("btOptions", menu, li.Options);
 			Btn("btRestart", menu, li.RestartLevel);
 			Btn("btMap", menu, li.Map);

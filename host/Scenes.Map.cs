@@ -63,15 +63,15 @@ namespace Host
 			Btn("btRemoveAds", frame, frame.RemoveAds);
 
 			Form<formMenu>("formMenu", map, out map.formMenu);
-			Btn("btClose", map.formMenu, map.formMenu, () => Dialogs.CloseDialog(map.formMenu));
+			CloseButton(map.formMenu);
 			Btn("btOptions", map.formMenu, map.Options);
 			Btn("btQuit", map.formMenu, map.QuitGame);
 			Btn("btMainMenu", map.formMenu, map.MainMenu);
 			Btn("btCredits", map.formMenu, map.Credits);
 			Form<Dialog>("formDemoEnded", map, out map.formDemoEnded);
-			Btn("btClose", map.formDemoEnded, map.formDemoEnded, () => Dialogs.CloseDialog(map.formDemoEnded));
+			CloseButton(map.formDemoEnded);
 			Form<Dialog>("formGameCompleted", map, out map.formGameCompleted);
-			Btn("btClose", map.formGameCompleted, map.formGameCompleted, () => Dialogs.CloseDialog(map.formGameCompleted));
+			CloseButton(map.formGameCompleted);
 			var help = Form<formHelpMap>("formHelpMap", map, out Dialog helpDialog);
 			Btn("btClose", help, helpDialog, help.CloseHelp);
 
@@ -87,7 +87,7 @@ namespace Host
 			Btn("btSkip", talk, talk.SkipDialog);
 
 			var book = Form<Book>("formBook", map, out map.formBook);
-			Btn("btClose", book, map.formBook, () => Dialogs.CloseDialog(map.formBook));
+			CloseButton(map.formBook);
 			book.btPrior = (RectTransform)Btn("btPrior", book, book.PriorPage).transform;
 			book.btNext = (RectTransform)Btn("btNext", book, book.NextPage).transform;
 			book.Witch = Add<Image>("Witch", book);

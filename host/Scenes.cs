@@ -20,7 +20,7 @@ namespace Host
 			Engine.RegisterPrefab("Prefabs/formOptions", Engine.BuildPrefab("formOptions", FormOptions, false));
 			Engine.RegisterPrefab("Prefabs/formQuitGame", Engine.BuildPrefab("formQuitGame", FormQuitGame, false));
 			Engine.RegisterPrefab("Prefabs/formGameMode", Engine.BuildPrefab("formGameMode", FormGameMode, false));
-			Engine.RegisterPrefab("Prefabs/formExtras", Engine.BuildPrefab("formExtras", g => Btn("btClose", g, g.AddComponent<Dialog>(), () => Dialogs.CloseDialog(g)), false));
+			Engine.RegisterPrefab("Prefabs/formExtras", Engine.BuildPrefab("formExtras", g => CloseButton(g.AddComponent<Dialog>()), false));
 			Engine.RegisterPrefab("Prefabs/formRemoveAds", Engine.BuildPrefab("formRemoveAds", FormRemoveAds, false));
 			RegisterLevel();
 			RegisterMap();
@@ -57,6 +57,9 @@ namespace Host
 			return b;
 		}
 		public static Button Btn(string name, object parent, UnityAction onClick) => Btn(name, parent, null, onClick);
+
+		/// <summary>A dialog's close button, which is also its escape button.</summary>
+		public static Button CloseButton(Dialog dialog) => Btn("btClose", dialog, dialog, () => Dialogs.CloseDialog(dialog));
 
 		public static Toggle Check(string name, object parent, UnityAction<bool> onChange = null, ToggleGroup group = null)
 		{
@@ -124,7 +127,7 @@ namespace Host
 		static RectTransform Achievements(Canvas canvas)
 		{
 			Form<Dialog>("formAchievements", canvas, out Dialog dialog);
-			Btn("btClose", dialog, dialog, () => Dialogs.CloseDialog(dialog));
+			CloseButton(dialog);
 			return (RectTransform)dialog.transform;
 		}
 
@@ -155,7 +158,7 @@ namespace Host
 			var players = Form<Dialog>("formPlayers", menu, out Dialog playersDialog);
 			menu.formPlayers = (RectTransform)players.transform;
 			Btn("btNewPlayer", players, () => Dialogs.ShowDialog(menu.formCreatePlayer));
-			Btn("btClose", players, playersDialog, () => Dialogs.CloseDialog(playersDialog));
+			CloseButton(playersDialog);
 
 			var error = Form<formError>("formError", menu, out Dialog errorDialog);
 			Btn("btClose", error, errorDialog, error.Close);

@@ -23,8 +23,6 @@ namespace I2.Loc
         // term -> (language name -> text)
         readonly Dictionary<string, Dictionary<string, string>> terms = new Dictionary<string, Dictionary<string, string>>();
 
-        public IEnumerable<string> Terms => terms.Keys;
-
         public int GetLanguageIndex(string name) => mLanguages.FindIndex(l => l.Name == name);
 
         /// <summary>The term's text in a language (the first language when that one is not held); false when the term is not held.</summary>

@@ -90,7 +90,6 @@ namespace UnityEngine
 			op.scene = name;
 		}
 
-		internal static Scene SceneOf(GameObject g) => new Scene(RootOf(g).keep ? "DontDestroyOnLoad" : activeScene);
 		static GameObject RootOf(GameObject g) => g.transform.root.gameObject;
 
 		// ---- wiring serialized fields -------------------------------------------------------
@@ -264,10 +263,13 @@ namespace UnityEngine
 			if (v is Object) return v;
 			if (v is Delegate d)
 			{
+				// A listener on a cloned component, or a closure holding one, is pointed at the copy.
 				Delegate result = null;
 				foreach (Delegate part in d.GetInvocationList())
-					result = Delegate.Combine(result, part.Target != null && map.TryGetValue(part.Target, out object target)
-						? Delegate.CreateDelegate(part.GetType(), target, part.Method) : part);
+				{
+					object target = part.Target == null ? null : CloneValue(part.Target, map, engine);
+					result = Delegate.Combine(result, target != part.Target ? Delegate.CreateDelegate(part.GetType(), target, part.Method) : part);
+				}
 				return result;
 			}
 			if (v is Array arr)
@@ -285,7 +287,7 @@ namespace UnityEngine
 				foreach (object item in list) copy.Add(CloneValue(item, map, engine));
 				return copy;
 			}
-			if (!(t.IsSerializable || IsEngineType(t)) || v is IDictionary) return v;
+			if (!(t.IsSerializable || IsEngineType(t) || t.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute))) || v is IDictionary) return v;
 			object clone = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			map[v] = clone;
 			for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
@@ -475,7 +477,6 @@ namespace UnityEngine
 			while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
 			{
 				fixedAccumulator -= Time.fixedDeltaTime;
-				Time.fixedTime += Time.fixedDeltaTime;
 				foreach (Component c in snapshot)
 					if (c.started && Runs(c)) { var h = HooksOf(c); if (h.FixedUpdate != null) Run(h.FixedUpdate); }
 			}
@@ -533,7 +534,7 @@ namespace UnityEngine
 
 		internal static void StopCoroutines(MonoBehaviour owner, object which)
 		{
-			foreach (Coroutine co in coroutines.Where(c => c.owner == owner && (which == null || which == c || which == c.root
+			foreach (Coroutine co in coroutines.Where(c => c.owner == owner && (which == c || which == c.root
 				|| which is string s && s == c.name)).ToArray())
 			{ co.done = true; coroutines.Remove(co); }
 		}
@@ -571,12 +572,10 @@ namespace UnityEngine
 
 		// ---- Invoke and later actions ------------------------------------------------------
 
-		sealed class Invocation { public MonoBehaviour owner; public string name; public float at, repeat; }
+		sealed class Invocation { public MonoBehaviour owner; public string name; public float at; }
 
-		internal static void AddInvoke(MonoBehaviour owner, string name, float time, float repeat) =>
-			invokes.Add(new Invocation { owner = owner, name = name, at = Time.time + time, repeat = repeat });
-		internal static void CancelInvoke(MonoBehaviour owner, string name) => invokes.RemoveAll(i => i.owner == owner && (name == null || i.name == name));
-		internal static bool IsInvoking(MonoBehaviour owner, string name) => invokes.Any(i => i.owner == owner && i.name == name);
+		internal static void AddInvoke(MonoBehaviour owner, string name, float time) =>
+			invokes.Add(new Invocation { owner = owner, name = name, at = Time.time + time });
 
 		/// <summary>Runs an action after this many seconds of real time, on a later frame.</summary>
 		public static void RunLater(Action action, float seconds = 0) => later.Add((action, Time.realtimeSinceStartup + seconds, Time.frameCount));
@@ -585,7 +584,7 @@ namespace UnityEngine
 		{
 			foreach (Invocation i in invokes.Where(i => i.at <= Time.time).ToArray())
 			{
-				if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
+				invokes.Remove(i);
 				if (i.owner) CallMessage(i.owner, i.name, null);
 			}
 			foreach (var l in later.Where(l => l.at <= Time.realtimeSinceStartup && l.frame < Time.frameCount).ToArray()) { later.Remove(l); Run(l.action); }
@@ -632,7 +631,7 @@ namespace UnityEngine
 		object waitFor;
 		int notBeforeFrame;
 		float until;
-		bool realtime, endOfFrame;
+		bool endOfFrame;
 
 		internal void Wait(object y)
 		{
@@ -640,8 +639,7 @@ namespace UnityEngine
 			notBeforeFrame = Time.frameCount + 1;
 			endOfFrame = y is WaitForEndOfFrame;
 			if (endOfFrame) notBeforeFrame = Time.frameCount;
-			if (y is WaitForSeconds w) { until = Time.time + w.seconds; realtime = false; }
-			if (y is WaitForSecondsRealtime r) { until = Time.realtimeSinceStartup + r.waitTime; realtime = true; }
+			if (y is WaitForSeconds w) until = Time.time + w.seconds;
 		}
 
 		internal bool Ready(bool atEndOfFrame)
@@ -650,10 +648,8 @@ namespace UnityEngine
 			switch (waitFor)
 			{
 				case WaitForSeconds _: return Time.time >= until - 1e-5f;
-				case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= until - 1e-5f;
 				case Coroutine other: return other.done;
 				case AsyncOperation op: return op.isDone;
-				case CustomYieldInstruction c: return !c.keepWaiting;
 				default: return true;
 			}
 		}
@@ -665,7 +661,7 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	/// <summary>Yielded, it is run as a nested step until it stops waiting.</summary>
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -673,25 +669,13 @@ namespace UnityEngine
 		public bool MoveNext() => keepWaiting;
 		public void Reset() { }
 	}
-	public sealed class WaitForSecondsRealtime : YieldInstruction
-	{
-		public float waitTime { get; set; }
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => !predicate();
-	}
 
 	public class AsyncOperation : YieldInstruction
 	{
 		internal string scene;
-		bool allow = true;
 		public float progress { get; internal set; }
 		public bool isDone { get; internal set; }
-		public bool allowSceneActivation { get => allow; set => allow = value; }
+		public bool allowSceneActivation { get; set; } = true;
 		internal void Finish() { progress = 1; isDone = true; }
 	}
 }

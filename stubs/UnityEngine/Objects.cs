@@ -11,7 +11,6 @@ using System.IO;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None }
 
 	public class Object
 	{
@@ -21,7 +20,6 @@ namespace UnityEngine
 		string objectName = string.Empty;
 
 		public virtual string name { get => objectName; set => objectName = value; }
-		public HideFlags hideFlags { get; set; }
 		public int GetInstanceID() => id;
 
 		static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
@@ -44,7 +42,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
 		public static void Destroy(Object o, float t = 0) => Engine.Destroy(o, t);
-		public static void DestroyImmediate(Object o) => Engine.DestroyNow(o);
 		public static void DontDestroyOnLoad(Object o) => Engine.KeepOnLoad(o);
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type t)
@@ -86,7 +83,6 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (rect.parent == null || rect.parent.gameObject.activeInHierarchy);
-		public SceneManagement.Scene scene => Engine.SceneOf(this);
 
 		public void SetActive(bool value)
 		{
@@ -199,13 +195,7 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
 		public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, routine);
 		public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
-		public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
-		public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-		public void CancelInvoke() => Engine.CancelInvoke(this, null);
-		public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-		public static void print(object message) => Debug.Log(message);
+		public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
 	}
 
 	public class Transform : Component, IEnumerable
@@ -223,7 +213,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get => localPos; set => localPos = value; }
 		public Vector3 localScale { get => scale; set => scale = value; }
 		public Vector3 localEulerAngles { get => localEuler; set => localEuler = Normalize(value); }
-		public Quaternion localRotation { get => Quaternion.Euler(localEuler); set => localEulerAngles = value.eulerAngles; }
 		public Vector3 lossyScale => parentTransform == null ? scale : Vector3.Scale(parentTransform.lossyScale, scale);
 		public Vector3 eulerAngles
 		{
@@ -274,7 +263,6 @@ namespace UnityEngine
 			return t;
 		}
 		public void SetAsLastSibling() => MoveSibling(int.MaxValue);
-		public void SetAsFirstSibling() => MoveSibling(0);
 		public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
 		public void SetSiblingIndex(int index) => MoveSibling(index);
 		void MoveSibling(int index)
@@ -286,8 +274,7 @@ namespace UnityEngine
 		}
 		public void Translate(float x, float y, float z = 0) => Translate(new Vector3(x, y, z));
 		public void Translate(Vector3 v) => position += v;
-		public void Rotate(Vector3 euler) => localEulerAngles += euler;
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+		public void Rotate(float x, float y, float z) => localEulerAngles += new Vector3(x, y, z);
 	}
 
 	/// <summary>Every object's transform: the anchored position is the local x and y.</summary>
@@ -298,7 +285,6 @@ namespace UnityEngine
 			get => new Vector2(localPosition.x, localPosition.y);
 			set => localPosition = new Vector3(value.x, value.y, localPosition.z);
 		}
-		public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
 		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
@@ -309,57 +295,36 @@ namespace UnityEngine
 		Material mat;
 		public bool enabled { get; set; } = true;
 		public Material material { get => mat ??= new Material(); set => mat = value; }
-		public Material sharedMaterial { get => material; set => material = value; }
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 	}
-
-	public class MeshRenderer : Renderer { }
 
 	public sealed class Camera : Behaviour
 	{
-		public static Camera main => FindObjectOfType<Camera>();
-		public float orthographicSize { get; set; } = 5;
-		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; }
 		/// <summary>No projection: world and screen coordinates are the same.</summary>
 		public Vector3 WorldToScreenPoint(Vector3 position) => position;
 		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
 	}
 
-	public sealed class Canvas : Behaviour
-	{
-		public int sortingOrder { get; set; }
-	}
+	public sealed class Canvas : Behaviour { }
 
 	public sealed class CanvasGroup : Component
 	{
 		public float alpha { get; set; } = 1;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 
 	/// <summary>Keeps the parameters and triggers it is given; there is no animation.</summary>
 	public class Animator : Behaviour
 	{
 		public readonly Dictionary<string, object> Parameters = new Dictionary<string, object>();
-		public string LastTrigger { get; private set; }
-		public float speed { get; set; } = 1;
-		public void SetTrigger(string name) { LastTrigger = name; Parameters[name] = true; }
-		public void ResetTrigger(string name) => Parameters.Remove(name);
+		public void SetTrigger(string name) => Parameters[name] = true;
 		public void SetBool(string name, bool value) => Parameters[name] = value;
-		public bool GetBool(string name) => Parameters.TryGetValue(name, out object v) && v is bool b && b;
-		public void SetInteger(string name, int value) => Parameters[name] = value;
-		public void SetFloat(string name, float value) => Parameters[name] = value;
-		public void Play(string state) => LastTrigger = state;
 	}
 
 	public class ParticleSystem : Component
@@ -368,17 +333,11 @@ namespace UnityEngine
 		/// <summary>No particles are simulated: a playing system counts one.</summary>
 		public int particleCount => isPlaying ? 1 : 0;
 		public void Play() => isPlaying = true;
-		public void Play(bool withChildren) => isPlaying = true;
 		public void Stop() => isPlaying = false;
-		public void Stop(bool withChildren) => isPlaying = false;
-		public void Clear() { }
 	}
 
 	public class Collider2D : Behaviour { }
-	public sealed class BoxCollider2D : Collider2D
-	{
-		public Vector2 size { get; set; } = Vector2.one;
-	}
+	public sealed class BoxCollider2D : Collider2D { }
 
 	public class Material : Object
 	{
@@ -397,9 +356,8 @@ namespace UnityEngine
 	public sealed class Texture2D : Texture
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		/// <summary>Keeps the bytes; no image is decoded.</summary>
-		public bool LoadImage(byte[] data) { Data = data; return data != null && data.Length > 0; }
-		public byte[] Data { get; private set; }
+		/// <summary>No image is decoded.</summary>
+		public bool LoadImage(byte[] data) => data != null && data.Length > 0;
 	}
 
 	/// <summary>Art is a blank placeholder: a sprite is its name.</summary>
@@ -407,19 +365,14 @@ namespace UnityEngine
 	{
 		public Sprite() { }
 		public Sprite(string name) { this.name = name; }
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-			new Sprite(texture.name) { texture = texture, rect = rect, pivot = pivot };
+			new Sprite(texture.name) { rect = rect };
 	}
 
 	public class TextAsset : Object
 	{
-		public TextAsset() { }
-		public TextAsset(string text) { bytes = System.Text.Encoding.UTF8.GetBytes(text); }
-		public byte[] bytes { get; internal set; } = new byte[0];
-		public string text => System.Text.Encoding.UTF8.GetString(bytes);
+		public byte[] bytes { get; private set; } = new byte[0];
 		internal static TextAsset FromFile(string path) => new TextAsset { bytes = File.ReadAllBytes(path), name = Path.GetFileNameWithoutExtension(path) };
 	}
 

@@ -13,11 +13,9 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; } = Engine.FrameTime;
 		public static float unscaledDeltaTime { get; internal set; } = Engine.FrameTime;
 		public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
-		public static float fixedTime { get; internal set; }
 		public static float timeScale { get; set; } = 1;
 		public static int frameCount { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
-		public static float unscaledTime => realtimeSinceStartup;
 	}
 
 	public enum KeyCode
@@ -34,15 +32,11 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), pressOnce = new HashSet<KeyCode>();
-		public static Vector3 mousePosition { get; set; }
-		public static int touchCount => 0;
 
 		public static bool GetKey(KeyCode k) => held.Contains(k) || pressOnce.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => down.Contains(k);
 		public static bool GetKeyUp(KeyCode k) => up.Contains(k);
-		public static bool GetKey(string name) => GetKey(Parse(name));
 		public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
-		public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
 		public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
 		public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
 		public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
@@ -99,7 +93,6 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }
-		public static string version => "1.0";
 		/// <summary>No browser: the address is noted in Engine.OpenedUrls.</summary>
 		public static void OpenURL(string url) { Engine.OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
 		/// <summary>Ends the program: the start sends OnApplicationQuit and stops.</summary>
@@ -172,24 +165,20 @@ namespace UnityEngine
 			Object o = Load(path);
 			return o != null && type.IsInstanceOfType(o) ? o : null;
 		}
-		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
 	}
 
 	[Obsolete("Use UnityWebRequest")]
 	public sealed class WWW : CustomYieldInstruction
 	{
+		readonly string url;
+		readonly byte[] bytes;
 		public WWW(string url)
 		{
 			this.url = url;
 			string path = url.StartsWith("file://") ? url.Substring(7) : url;
-			if (File.Exists(path)) bytes = File.ReadAllBytes(path); else error = "not found: " + url;
+			if (File.Exists(path)) bytes = File.ReadAllBytes(path);
 		}
-		public string url { get; }
-		public byte[] bytes { get; }
-		public string error { get; }
-		public bool isDone => true;
-		public string text => bytes == null ? string.Empty : System.Text.Encoding.UTF8.GetString(bytes);
 		public Texture2D texture
 		{
 			get
@@ -208,7 +197,6 @@ namespace UnityEngine
 		public int value;
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Board", "UIGlobal" };
 		public static int NameToLayer(string name) => Array.IndexOf(names, name);
-		public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : string.Empty;
 		public static implicit operator int(LayerMask m) => m.value;
 		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 	}
@@ -219,18 +207,8 @@ namespace UnityEngine
 	public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines = 3, int maxLines = 3) { } }
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 }
 
 namespace UnityEngine.SceneManagement
@@ -239,7 +217,6 @@ namespace UnityEngine.SceneManagement
 	{
 		public Scene(string name) { this.name = name; }
 		public string name { get; }
-		public bool IsValid() => name != null;
 	}
 
 	public static class SceneManager

@@ -44,7 +44,11 @@ namespace Game.Tests
 		{
 			var game = new GameRun();
 			string screen = game.Play(GameRun.NewPlayer + Open + "set SFXVolume 0.2\nkey Escape\nwait 1\nshow\n" + Open + "set SFXVolume 0.4\nkey Return\nwait 1\nshow\n" +
+				"MainMenu.Extras\nwait 1\nshow\nkey Escape\nwait 1\nshow\n" +
 				"MainMenu.Quit\nwait 1\nshow\nkey Escape\nshow\nMainMenu.Quit\nwait 1\nkey Return\nshow\n");
+			// A dialog made from a prefab closes itself, not the prefab.
+			Assert.Contains("dialogs: formExtras(Clone)\n", screen);
+			Assert.DoesNotContain("dialogs: formExtras(Clone)\n", screen.Substring(screen.IndexOf("dialogs: formExtras(Clone)\n") + 10));
 			Assert.Contains("dialogs: \nscreen: 1920x1080 full screen, audio: master 0.7", screen);
 			Assert.Contains("dialogs: \nscreen: 1920x1080 full screen, audio: master 0.4", screen);
 			Assert.Contains("dialogs: formQuitGame(Clone)\n", screen);
