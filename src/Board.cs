@@ -340,7 +340,11 @@ public class Board : MonoBehaviour {
 
 	int Cor(int c, int l)
 	{
-		Token t = BoardTokenInColunaLinha(c, l);
+		return Cor(BoardTokenInColunaLinha(c, l));
+	}
+
+	static int Cor(Token t)
+	{
 		return t && t.Info.TipoToken == TipoToken.Token ? t.TokenID : -1;
 	}
 
@@ -352,7 +356,7 @@ public class Board : MonoBehaviour {
 		for (int c = 0; c < Info.TotalColunas; c++) {
 			for (int l = 0; l < Info.TotalLinhas; l++) {
 				Token t = BoardTokenInColunaLinha(c, l);
-				cor[c, l] = Cor(c, l);
+				cor[c, l] = Cor(t);
 				movel[c, l] = t && t.Info.PodeCair && t.PresoPattern == TabObstacle.None;
 			}
 		}
@@ -479,8 +483,7 @@ public class Board : MonoBehaviour {
 
 	public Token BoardTokenInColunaLinha(int coluna, int linha)
 	{
-		BoardTab tab = BoardTabinColunaLinha(coluna, linha);
-		return tab && !tab.IsInvisibleOrLocked() ? tab.Token : null;
+		return Aberta(coluna, linha) ? Tabs[coluna, linha].Token : null;
 	}
 
 	// A plain token an imp can take.
@@ -551,6 +554,7 @@ public class Board : MonoBehaviour {
 		foreach (BoardTab tab in Tabs) { tab.FadeOut((tab.Coluna + tab.Linha) * 0.02f); }
 	}
 
+	// An open cell: on the grid, shown and not behind a locked door.
 	bool Aberta(int c, int l)
 	{
 		BoardTab tab = BoardTabinColunaLinha(c, l);
