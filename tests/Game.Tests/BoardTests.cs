@@ -1,7 +1,4 @@
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -21,16 +18,9 @@ namespace Game.Tests
 			var game = new GameRun();
 			string[] r = rows.Split(',');
 			int[] s = stars.Split(',').Select(int.Parse).ToArray();
-			var level = new
-			{
-				BoardTabs = r.SelectMany((row, l) => row.Select((colour, c) => new { Linha = l + 1, Coluna = c + 1, Token = "token" + colour, NoSpawn = !refill })),
-				Configuration = new { FadeOutSpeed = 5, QuedaSpeed = 400 },
-				Info = new { AvailableTokens = new[] { "token2", "token3", "token4", "token5" }, TabHeight = 80, TabWidth = 80, TotalColunas = r[0].Length + 2,
-					TotalLinhas = r.Length + 2, MovementsLimit = limit, Star1Moves = s[0], Star2Moves = s[1], Star3Moves = s[2] },
-				Objetives = new { Token1 = new { spriteId = "token1", Qtde = goal } },
-			};
-			Directory.CreateDirectory(Path.Combine(game.Data, "levels"));
-			File.WriteAllText(Path.Combine(game.Data, "levels", expert ? "001e.txt" : "001.txt"), JsonConvert.SerializeObject(level));
+			game.WriteLevel(expert ? "001e" : "001", r.SelectMany((row, l) => row.Select((colour, c) => new { Linha = l + 1, Coluna = c + 1, Token = "token" + colour, NoSpawn = !refill })),
+				r[0].Length, r.Length, new { AvailableTokens = new[] { "token2", "token3", "token4", "token5" }, MovementsLimit = limit, Star1Moves = s[0], Star2Moves = s[1], Star3Moves = s[2] },
+				new { Objetives = new { Token1 = new { spriteId = "token1", Qtde = goal } } });
 			return game;
 		}
 
@@ -70,8 +60,7 @@ namespace Game.Tests
 			Assert.Contains("lbRemainingMovements: 19\n", screen);
 			Assert.Equal(won, screen.Split('\n').Count(l => l.StartsWith("  formLevelCompleted/Star")));
 			Assert.Contains("scene: map", screen);
-			using var reader = new BsonDataReader(File.OpenRead(game.SaveFile));
-			JToken ann = JToken.ReadFrom(reader)["playerList"][0]["SaveData"];
+			JToken ann = game.ReadSave()["playerList"][0]["SaveData"];
 			Assert.Equal(2, (int)ann["UnlockedLevel"]);
 			Assert.Equal(2, (int)ann["Level"]);
 			JToken first = ann["Levels"].First(l => (int)l["Level"] == 1)["Casual"];

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace Game.Tests
@@ -34,17 +32,13 @@ namespace Game.Tests
 				return t;
 			}));
 			var g = goals.Split(',').Select(x => x.Split(' '));
-			var level = new
-			{
-				BoardTabs = cells,
-				Configuration = new { FadeOutSpeed = 5, QuedaSpeed = 400 },
-				Info = new { AvailableTokens = tokens.Select(c => "token" + c), TabHeight = 80, TabWidth = 80, TotalColunas = r[0].Split(' ').Length + 2,
-					TotalLinhas = r.Length + 2, MovementsLimit = 20, Spiders = spiders, SpidersMovements = 1 },
-				Objetives = g.Where(x => x[0][0] != '*').ToDictionary(x => x[0], x => new { Qtde = int.Parse(x[1]) }),
-				LevelItems = new { Items = g.Where(x => x[0][0] == '*').Select(x => new { Item = x[0].Substring(1), Qtde = int.Parse(x[1]) }) },
-			};
-			Directory.CreateDirectory(Path.Combine(game.Data, "levels"));
-			File.WriteAllText(Path.Combine(game.Data, "levels", expert ? "001e.txt" : "001.txt"), JsonConvert.SerializeObject(level));
+			game.WriteLevel(expert ? "001e" : "001", cells, r[0].Split(' ').Length, r.Length,
+				new { AvailableTokens = tokens.Select(c => "token" + c), MovementsLimit = 20, Spiders = spiders, SpidersMovements = 1 },
+				new
+				{
+					Objetives = g.Where(x => x[0][0] != '*').ToDictionary(x => x[0], x => new { Qtde = int.Parse(x[1]) }),
+					LevelItems = new { Items = g.Where(x => x[0][0] == '*').Select(x => new { Item = x[0].Substring(1), Qtde = int.Parse(x[1]) }) },
+				});
 			return game;
 		}
 

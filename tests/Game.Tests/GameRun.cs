@@ -51,6 +51,24 @@ namespace Game.Tests
 			Newtonsoft.Json.Linq.JToken.Parse(json).WriteTo(writer);
 		}
 
+		/// <summary>A level of the test's own, where the game reads levels with LevelEditor on
+		/// (levels/NNN.txt, NNNe.txt for expert): its cells, its board of columns x rows inside the
+		/// reserved outer ring, the Info values the test sets, and the rest of the file (Objetives,
+		/// LevelItems); tab size and speeds are the game's usual ones.</summary>
+		public void WriteLevel(string file, object cells, int columns, int rows, object info, object rest)
+		{
+			var level = Newtonsoft.Json.Linq.JObject.FromObject(rest);
+			var i = Newtonsoft.Json.Linq.JObject.FromObject(info);
+			i["TabHeight"] = i["TabWidth"] = 80;
+			i["TotalColunas"] = columns + 2;
+			i["TotalLinhas"] = rows + 2;
+			level["Info"] = i;
+			level["Configuration"] = Newtonsoft.Json.Linq.JObject.FromObject(new { FadeOutSpeed = 5, QuedaSpeed = 400 });
+			level["BoardTabs"] = Newtonsoft.Json.Linq.JToken.FromObject(cells);
+			Directory.CreateDirectory(Path.Combine(Data, "levels"));
+			File.WriteAllText(Path.Combine(Data, "levels", file + ".txt"), level.ToString());
+		}
+
 		/// <summary>save.dat as JSON.</summary>
 		public Newtonsoft.Json.Linq.JObject ReadSave()
 		{

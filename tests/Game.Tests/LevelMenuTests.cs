@@ -1,7 +1,5 @@
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace Game.Tests
@@ -15,18 +13,14 @@ namespace Game.Tests
 		{
 			var game = new GameRun();
 			string[] r = rows.Split(',');
-			var level = new
-			{
-				BoardTabs = r.SelectMany((row, l) => row.Select((t, c) => t == 'c' ? (object)new { Linha = l + 1, Coluna = c + 1, TipoToken = 4, Token = "crystal_earth" }
-					: new { Linha = l + 1, Coluna = c + 1, Token = "token" + t, TokenSpecial = l + 1 == goldRow ? 1 : 0 })),
-				Configuration = new { FadeOutSpeed = 5, QuedaSpeed = 400 },
-				Info = new { AvailableTokens = new[] { "token2", "token3", "token4", "token5" }, TabHeight = 80, TabWidth = 80, TotalColunas = 7, TotalLinhas = 7,
-					MovementsLimit = 20, Star1Moves = 20, Star2Moves = 16, Star3Moves = 14 },
-				Objetives = new { Token1 = new { spriteId = "token1", Qtde = goal }, GoldTile = new { Qtde = goldRow > 0 ? r[0].Length : 0 } },
-				LevelItems = new { Items = rows.Contains('c') ? new[] { new { Item = "crystal_earth", Qtde = 0 } } : new object[0] },
-			};
-			Directory.CreateDirectory(Path.Combine(game.Data, "levels"));
-			File.WriteAllText(Path.Combine(game.Data, "levels", file + ".txt"), JsonConvert.SerializeObject(level));
+			game.WriteLevel(file, r.SelectMany((row, l) => row.Select((t, c) => t == 'c' ? (object)new { Linha = l + 1, Coluna = c + 1, TipoToken = 4, Token = "crystal_earth" }
+					: new { Linha = l + 1, Coluna = c + 1, Token = "token" + t, TokenSpecial = l + 1 == goldRow ? 1 : 0 })), 5, 5,
+				new { AvailableTokens = new[] { "token2", "token3", "token4", "token5" }, MovementsLimit = 20, Star1Moves = 20, Star2Moves = 16, Star3Moves = 14 },
+				new
+				{
+					Objetives = new { Token1 = new { spriteId = "token1", Qtde = goal }, GoldTile = new { Qtde = goldRow > 0 ? r[0].Length : 0 } },
+					LevelItems = new { Items = rows.Contains('c') ? new[] { new { Item = "crystal_earth", Qtde = 0 } } : new object[0] },
+				});
 			return game;
 		}
 

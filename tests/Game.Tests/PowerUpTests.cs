@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
@@ -38,17 +37,13 @@ namespace Game.Tests
 				}
 				return t;
 			}
-			var level = JObject.FromObject(new
-			{
-				Configuration = new { FadeOutSpeed = 5, QuedaSpeed = 400 },
-				Info = new { AvailableTokens = new[] { "token4", "token5", "token6" }, TabHeight = 80, TabWidth = 80, TotalColunas = r[0].Length + 2,
-					TotalLinhas = r.Length + 2, MovementsLimit = 20, Star1Moves = 20, Star2Moves = 16, Star3Moves = 14 },
-				Objetives = new { Token1 = new { spriteId = "token1", Qtde = 50 }, Token2 = new { spriteId = "token2", Qtde = 50 }, Token3 = new { spriteId = "token3", Qtde = 50 } },
-				LevelItems = new { Items = new[] { new { Item = "powerup_wand", Qtde = 0 } } },
-			});
-			level["BoardTabs"] = new JArray(r.SelectMany((row, l) => row.Select((ch, c) => (ch, l, c))).Where(x => x.ch != '.').Select(x => Cell(x.ch, x.l, x.c)));
-			Directory.CreateDirectory(Path.Combine(game.Data, "levels"));
-			File.WriteAllText(Path.Combine(game.Data, "levels", number.ToString("000") + ".txt"), level.ToString());
+			game.WriteLevel(number.ToString("000"), new JArray(r.SelectMany((row, l) => row.Select((ch, c) => (ch, l, c))).Where(x => x.ch != '.').Select(x => Cell(x.ch, x.l, x.c))),
+				r[0].Length, r.Length, new { AvailableTokens = new[] { "token4", "token5", "token6" }, MovementsLimit = 20, Star1Moves = 20, Star2Moves = 16, Star3Moves = 14 },
+				new
+				{
+					Objetives = new { Token1 = new { spriteId = "token1", Qtde = 50 }, Token2 = new { spriteId = "token2", Qtde = 50 }, Token3 = new { spriteId = "token3", Qtde = 50 } },
+					LevelItems = new { Items = new[] { new { Item = "powerup_wand", Qtde = 0 } } },
+				});
 			return game;
 		}
 
