@@ -217,6 +217,7 @@ public class BoardEditor : MonoBehaviour
         this.labelLevelItems.text = "Crystals (" + Board.board.Info.TotalLevelItems + ")";
         this.labelSize.text = counter + " Tiles";
         this.labelLevelGold.text = Board.board.Info.TotalGold.ToString();
+        this.labelLevelMetal.text = Board.board.Info.TotalMetal.ToString();
         this.labelLevelWeb.text = Board.board.Info.TotalWeb.ToString();
         this.labelLevelGate.text = Board.board.Info.TotalGate.ToString();
         this.labelLevelImp.text = Board.board.Info.TotalImp.ToString();

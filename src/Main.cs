@@ -215,10 +215,11 @@ public class Main : MonoBehaviour
     }
 
     /// <summary>
-    /// Ignores the argument and always shows the system cursor.
+    /// Stores the choice; the cursor shown is always the system's.
     /// </summary>
     public void SetCustomCursor(bool customCursor)
     {
+        SaveData.CustomCursor = customCursor;
         Cursor.visible = true;
     }
 

@@ -21,6 +21,7 @@ public class SaveData {
 	float _MusicVolume;
 	float _SfxVolume;
 	bool _ShowHelp;
+	bool _ShowHint;
 
 	GameMode _GameMode;
 	Difficulty _Difficulty;
@@ -44,6 +45,8 @@ public class SaveData {
 		_CustomCursor = CustomCursor;
 		_GameMode = Main.main.player.SaveData.GameMode;
 		_Difficulty = Main.main.player.SaveData.Difficulty;
+		_ShowHelp = Main.main.player.SaveData.ShowHelp;
+		_ShowHint = Main.main.player.SaveData.ShowHint;
 	}
 
 	/// <summary>
@@ -63,6 +66,8 @@ public class SaveData {
 		CustomCursor = _CustomCursor;	
 		Main.main.player.SaveData.GameMode = _GameMode;
 		Main.main.player.SaveData.Difficulty = _Difficulty;
+		Main.main.player.SaveData.ShowHelp = _ShowHelp;
+		Main.main.player.SaveData.ShowHint = _ShowHint;
 
 		Main.main.SetFullScreen (FullScreen);
 		Main.main.SetMusicVolume (MusicVolume);

@@ -23,10 +23,12 @@ namespace Game.Tests
 		public void CancelPutsEveryValueBack()
 		{
 			var game = new GameRun();
-			string screen = game.Play(GameRun.NewPlayer + Open + "set SFXVolume 0.2\nset cbFullScreen off\nset cbShowHint off\ninterfaceOptions.Cancel\nwait 1\n" + Open + "show\n");
+			string screen = game.Play(GameRun.NewPlayer + Open + "set SFXVolume 0.2\nset cbFullScreen off\nset cbShowHelp off\nset cbShowHint off\ninterfaceOptions.Cancel\nwait 1\n" + Open + "show\n");
 			Assert.Contains("screen: 1920x1080 full screen, audio: master 0.7 music 0.7", screen);
 			Assert.Contains("SFXVolume: [0.7]", screen);
 			Assert.Contains("cbFullScreen: [x]", screen);
+			Assert.Contains("cbShowHelp: [x]", screen);
+			Assert.Contains("cbShowHint: [x]", screen);
 		}
 
 		[Fact]
