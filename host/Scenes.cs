@@ -126,8 +126,18 @@ namespace Host
 
 		static RectTransform Achievements(Canvas canvas)
 		{
-			Form<Dialog>("formAchievements", canvas, out Dialog dialog);
+			var a = Form<formAchievements>("formAchievements", canvas, out Dialog dialog);
 			CloseButton(dialog);
+			// One entry an achievement, with its done mark drawn as text.
+			for (int i = 1; i <= 24; i++)
+			{
+				var item = Go("Achievement" + i.ToString("00"), a);
+				a.Items.Add(item);
+				a.labelTitles.Add(Add<TMPro.TextMeshProUGUI>("labelTitle", item));
+				a.labelDescriptions.Add(Add<TMPro.TextMeshProUGUI>("labelDescription", item));
+				a.labelQtdes.Add(Add<TMPro.TextMeshProUGUI>("labelQtde", item));
+				a.Completed.Add(Glyph("Completed", item, "done", false).gameObject);
+			}
 			return (RectTransform)dialog.transform;
 		}
 
