@@ -32,6 +32,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ThePanelListsEveryAchievementWithItsCountAndMarksTheCompleted()
+		{
+			var game = new GameRun();
+			game.WriteSave(Upgraded.Replace("\"NeedShowIntro\":false,", "\"NeedShowIntro\":false,\"Levels\":[{\"Level\":1,\"_Completed\":true,\"_Stars\":3}],"));
+			string[] lines = game.Play("wait 12\nMainMenu.Achievements\nshow\n").Split('\n');
+			Assert.Equal(24, lines.Count(l => l.StartsWith("  Achievement") && l.Contains("/labelTitle: ")));
+			Assert.Contains("  Achievement16/labelDescription: Raise the wand to level 3.", lines);
+			Assert.Contains("  Achievement05/labelQtde: 3/200", lines);
+			Assert.Equal(new[] { "  Achievement16/Completed: done", "  Achievement17/Completed: done" }, lines.Where(l => l.EndsWith("/Completed: done")));
+		}
+
+		[Fact]
 		public void OnSteamTheStatsAndCompletedAchievementsAreStoredAndNoBannerShows()
 		{
 			var game = new GameRun();
