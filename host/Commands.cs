@@ -159,10 +159,12 @@ namespace Host
 		}
 
 		static GameObject hoveredUI;
+		// Far off the board, where no collider is.
+		static readonly Vector3 Offscreen = new Vector3(-100000, -100000);
 
-		/// <summary>"point COLUMN ROW" moves the pointer over that board cell (a collider: OnMouse*
-		/// messages), "point NAME" over that interface object (pointer enter/exit events, and the
-		/// pointer counts as over the interface), "point none" off both.</summary>
+		/// <summary>"point COLUMN ROW" puts the mouse at that board cell's place on the screen (the
+		/// collider there gets OnMouse* messages), "point NAME" over that interface object (pointer
+		/// enter/exit events, and the pointer counts as over the interface), "point none" off both.</summary>
 		static void PointAt(string rest)
 		{
 			string[] w = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -175,9 +177,9 @@ namespace Host
 				if (ui) Engine.Deliver(() => Pointer<IPointerEnterHandler>(ui, h => h.OnPointerEnter(Event(ui))));
 			}
 			EventSystem.current.pointerOverUI = ui != null;
-			if (w.Length < 2) { Engine.PointAt(null); return; }
+			if (w.Length < 2) { Engine.PointAt(Offscreen); return; }
 			BoardTab tab = Board.board ? Board.board.BoardTabinColunaLinha(int.Parse(w[0]), int.Parse(w[1])) : null;
-			Engine.PointAt(tab ? tab.gameObject : throw new ArgumentException("No board cell " + rest));
+			Engine.PointAt(tab ? Board.board.BoardCamera.WorldToScreenPoint(tab.transform.position) : throw new ArgumentException("No board cell " + rest));
 		}
 
 		/// <summary>"drag NAME C R": press on an interface object, drag it over board cell C R and

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using PathologicalGames;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Random = UnityEngine.Random;
 
 /// <summary>
@@ -129,6 +130,11 @@ public class Board : MonoBehaviour {
 	}
 
 	void Update () {
+		// In play the cells take no mouse messages (their collider is off): the token under the mouse gives the cell.
+		if (!EditorMode) {
+			Collider2D sob = isPlaying() && !EventSystem.current.IsPointerOverGameObject() ? Physics2D.OverlapPoint(BoardCamera.ScreenToWorldPoint(Input.mousePosition)) : null;
+			TabFocused = sob && sob.GetComponent<Token>() ? sob.GetComponent<Token>().Anexasdoem : null;
+		}
 		TokenMouseOver = TabFocused && !TabFocused.IsInvisibleOrLocked() ? TabFocused.Token : null;
 		TokenEmFoco = isPlaying() && TokenMouseOver && TokenMouseOver.PodeFocar() ? TokenMouseOver : null;
 

@@ -29,7 +29,7 @@ namespace UnityEngine
 		static readonly List<(Action action, float at, int frame)> later = new List<(Action, float, int)>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static float fixedAccumulator;
-		static GameObject hovered, hoverTarget;
+		static GameObject hovered;
 
 		/// <summary>Exceptions thrown by the game's callbacks, caught and logged as Unity does.</summary>
 		public static readonly List<Exception> Errors = new List<Exception>();
@@ -596,15 +596,19 @@ namespace UnityEngine
 		/// <summary>Delivers a click or other interface input on the next frame, before Update, as Unity does.</summary>
 		public static void Deliver(Action input) => inputs.Add(input);
 
-		/// <summary>Points the mouse at an object (a board cell's collider), or at nothing.</summary>
-		public static void PointAt(GameObject target) => hoverTarget = target;
+		/// <summary>Moves the mouse to a point on the screen.</summary>
+		public static void PointAt(Vector3 screen) => Input.mousePosition = screen;
 
+		/// <summary>OnMouseEnter/Over/Exit go to the object whose enabled collider is under the mouse
+		/// (the cameras have no projection: the screen point is the world point).</summary>
 		static void MouseEvents()
 		{
-			if (hoverTarget != hovered)
+			Collider2D under = Physics2D.OverlapPoint(Input.mousePosition);
+			GameObject target = under ? under.gameObject : null;
+			if (target != hovered)
 			{
 				if (hovered) foreach (Component c in hovered.components.ToArray()) CallMessage(c, "OnMouseExit", null);
-				hovered = hoverTarget;
+				hovered = target;
 				if (hovered) foreach (Component c in hovered.components.ToArray()) CallMessage(c, "OnMouseEnter", null);
 			}
 			if (hovered && hovered.activeInHierarchy) foreach (Component c in hovered.components.ToArray()) CallMessage(c, "OnMouseOver", null);

@@ -337,7 +337,15 @@ namespace UnityEngine
 	}
 
 	public class Collider2D : Behaviour { }
-	public sealed class BoxCollider2D : Collider2D { }
+	/// <summary>Unity's default box: one unit square about the object's position, scaled with it.</summary>
+	public sealed class BoxCollider2D : Collider2D
+	{
+		internal bool Holds(Vector2 p)
+		{
+			Vector3 at = transform.position, s = transform.lossyScale;
+			return Math.Abs(p.x - at.x) <= Math.Abs(s.x) / 2 && Math.Abs(p.y - at.y) <= Math.Abs(s.y) / 2;
+		}
+	}
 
 	public class Material : Object
 	{

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's runtime services: Time, Input, Application, Screen, Cursor,
+// Stand-in for the Unity engine's runtime services: Time, Input, Application, Screen, Physics2D, Cursor,
 // Debug (to standard error), Resources (files beside the build and the prefabs the start
 // registered), WWW, SceneManager, LayerMask, the inspector attributes and small enums.
 using System;
@@ -42,6 +42,8 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
 		public static bool anyKey => held.Count > 0 || pressOnce.Count > 0;
 		public static bool anyKeyDown => down.Count > 0;
+		/// <summary>Where the start's commands put the mouse on the screen.</summary>
+		public static Vector3 mousePosition { get; internal set; }
 
 		public static KeyCode Parse(string name)
 		{
@@ -117,6 +119,18 @@ namespace UnityEngine
 		{
 			width = w; height = h; fullScreen = full;
 			if (full) currentResolution = new Resolution { width = w, height = h, refreshRate = currentResolution.refreshRate };
+		}
+	}
+
+	public static class Physics2D
+	{
+		/// <summary>The enabled collider whose box holds the point, the one of lowest z if several.</summary>
+		public static Collider2D OverlapPoint(Vector2 point)
+		{
+			Collider2D hit = null;
+			foreach (Component c in Engine.LiveComponents())
+				if (c is BoxCollider2D b && b.isActiveAndEnabled && b.Holds(point) && (hit == null || b.transform.position.z < hit.transform.position.z)) hit = b;
+			return hit;
 		}
 	}
 
