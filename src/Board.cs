@@ -133,7 +133,8 @@ public class Board : MonoBehaviour {
 		// In play the cells take no mouse messages (their collider is off): the token under the mouse gives the cell.
 		if (!EditorMode) {
 			Collider2D sob = isPlaying() && !EventSystem.current.IsPointerOverGameObject() ? Physics2D.OverlapPoint(BoardCamera.ScreenToWorldPoint(Input.mousePosition)) : null;
-			TabFocused = sob && sob.GetComponent<Token>() ? sob.GetComponent<Token>().Anexasdoem : null;
+			Token t = sob ? sob.GetComponent<Token>() : null;
+			TabFocused = t ? t.Anexasdoem : null;
 		}
 		TokenMouseOver = TabFocused && !TabFocused.IsInvisibleOrLocked() ? TabFocused.Token : null;
 		TokenEmFoco = isPlaying() && TokenMouseOver && TokenMouseOver.PodeFocar() ? TokenMouseOver : null;
