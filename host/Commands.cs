@@ -55,16 +55,18 @@ namespace Host
 		static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
 		/// <summary>"Target.Member": Target is an active object's name, or a component type in the
-		/// scene (the only one of it, or the only active one), or a game class with a static member.</summary>
+		/// scene (the only one of it, or the only active one), or a game class with a static member.
+		/// Only the game's own classes and components: never a stand-in's class.</summary>
 		static (object target, Type type) Resolve(string name, string member)
 		{
-			// A button on screen is on an active object; a value may be read from any.
-			var objects = Engine.Objects.Where(o => o.name == name && (o.activeInHierarchy || member.StartsWith("get_"))).OrderByDescending(o => o.activeInHierarchy).ToList();
+			// A button on screen is on an active object and wired to a game component; a value may be
+			// read from any object and any of its components.
+			bool read = member.StartsWith("get_");
+			var objects = Engine.Objects.Where(o => o.name == name && (o.activeInHierarchy || read)).OrderByDescending(o => o.activeInHierarchy).ToList();
 			foreach (GameObject o in objects)
 				foreach (Component c in o.GetComponents<Component>())
-					if (Find(c.GetType(), member) != null) return (c, c.GetType());
-			Type type = game.GetType(name) ?? typeof(Engine).Assembly.GetTypes().FirstOrDefault(t => t.Name == name);
-			if (type == null) throw new ArgumentException("No object or class named " + name);
+					if ((read || c.GetType().Assembly == game) && Find(c.GetType(), member) != null) return (c, c.GetType());
+			Type type = game.GetType(name) ?? throw new ArgumentException("No object or game class named " + name);
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				var all = Engine.Objects.SelectMany(o => o.GetComponents<Component>()).Where(type.IsInstanceOfType).ToList();
@@ -127,9 +129,9 @@ namespace Host
 			Deliver(b.onClick.Invoke);
 		}
 
-		/// <summary>"set Target.field value": an input field takes the text, a toggle on/off and a
-		/// slider a number (each firing its event); other fields take the value. "Target" alone
-		/// names an object holding an input field, toggle or slider.</summary>
+		/// <summary>"set Target.field value": only what a person can set on the screen: an input field
+		/// takes the text, a toggle on/off and a slider a number (each firing its event). "Target"
+		/// alone names an object holding an input field, toggle or slider.</summary>
 		static void Set(string rest)
 		{
 			string[] w = rest.Split(' ', 2);
@@ -141,12 +143,6 @@ namespace Host
 				var (target, type) = Resolve(w[0].Substring(0, dot), w[0].Substring(dot + 1));
 				MemberInfo member = Find(type, w[0].Substring(dot + 1)) ?? throw new ArgumentException("No member " + w[0]);
 				field = member is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)member).GetValue(target);
-				if (!(field is TMP_InputField || field is Toggle || field is Slider))
-				{
-					if (member is FieldInfo fi) fi.SetValue(target, Convert(value, fi.FieldType));
-					else ((PropertyInfo)member).SetValue(target, Convert(value, ((PropertyInfo)member).PropertyType));
-					return;
-				}
 			}
 			else field = Engine.Objects.Where(o => o.name == w[0]).SelectMany(o => o.GetComponents<Component>())
 				.FirstOrDefault(c => c is TMP_InputField || c is Toggle || c is Slider) ?? throw new ArgumentException("No field named " + w[0]);
@@ -155,6 +151,7 @@ namespace Host
 				case TMP_InputField i: Deliver(() => i.text = value); break;
 				case Toggle t: Deliver(() => t.isOn = (bool)Convert(value, typeof(bool))); break;
 				case Slider s: Deliver(() => s.value = Number(value)); break;
+				default: throw new ArgumentException(w[0] + " is no input field, toggle or slider");
 			}
 		}
 
