@@ -1,6 +1,8 @@
 // Stand-in for Unity IAP (namespace UnityEngine.Purchasing): a billing stand-in. It initializes with
 // the products the game adds and, on a later frame, answers every purchase as unpaid
 // (PaymentDeclined; ProductUnavailable for an id never added) and every restore as nothing restored.
+// Only a test's own call, in the test's process, makes it answer paid: no setting or typed command of
+// the start reaches it (the commands reach the game's own classes only).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,7 +38,8 @@ namespace UnityEngine.Purchasing
         public static StandardPurchasingModule Instance() => new StandardPurchasingModule();
 
         /// <summary>ONLY TESTS CALL THIS. It makes the store answer purchases and restores as paid.
-        /// Nothing in host/ or src/ may call it: the purchase check stays in force.</summary>
+        /// Nothing in host/ or src/ may call it, and no typed command reaches it: the purchase check
+        /// stays in force.</summary>
         public static void AnswerPaidForTest(bool paid) => answerPaid = paid;
     }
 
