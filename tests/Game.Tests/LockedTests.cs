@@ -47,7 +47,30 @@ namespace Game.Tests
 			Assert.StartsWith("mainmenu\ndialogs: \n", s[2]);
 			Assert.Contains("game: unlocked", s[2]);
 			Assert.True((bool)game.ReadSave()["UnlockedGame"]);
+
+			// The full build is no setting of the start either: its branch is tried by the test's own
+			// call here. A new save of it starts unlocked and asks for no ads.
+			File.Delete(game.SaveFile);
+			Main.main.SaveData.UnlockedGame = false;
+			Main.main.MainConfig.FullGame = true;
+			int asked = HeyzapAdsControl.Calls.Count;
+			Main.main.MainConfig.Load();
+			Assert.True(Main.main.SaveData.UnlockedGame);
+			Assert.Equal(asked, HeyzapAdsControl.Calls.Count);
 			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void NoCommandOrSettingUnlocksTheGame()
+		{
+			var game = new GameRun();
+			string[] s = game.Play(GameRun.ToMainMenu + "StandardPurchasingModule.AnswerPaidForTest true\nset MainConfig.FullGame true\nMainConfig.Load\n" +
+				GameRun.NewPlayer + Buy, "FullGame=true").Split("scene: ");
+			Assert.StartsWith("! MainConfig has no setting FullGame: the start builds the free product\n! No object or game class named StandardPurchasingModule\n", s[0]);
+			Assert.Contains("! MainConfig.FullGame is no input field, toggle or slider\n", s[0]);
+			Assert.Contains("labelPleaseWait: The purchase failed.", s[2]);
+			Assert.Contains("game: locked", s[2]);
+			Assert.False((bool)game.ReadSave()["UnlockedGame"]);
 		}
 
 		[Fact]
