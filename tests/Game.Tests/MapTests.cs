@@ -114,6 +114,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALevelPastTwentySixOpensFromTheMapWithItsBoardAndGoals()
+		{
+			var game = new GameRun();
+			game.WriteSave(Save("\"Level\":27,\"UnlockedLevel\":27,\"NeedUnlockBagBook\":false,\"BookRasgado\":true"));
+			string screen = game.Play(ToMap + "press MapLevel27\nwait 8\nshow\n");
+			Assert.Contains("scene: level", screen);
+			Assert.Contains("board: moves 0/25, score 0, status bsPlaying, level 27 casual", screen);
+			Assert.Matches("\n    3   \\.   \\d   G   \\d   \\d   \\d   G   \\d   \\.\n", screen);
+			Assert.Contains("goals: token3 0/10, gate 0/4", screen);
+			Assert.Empty(game.Exceptions);
+		}
+
+		[Fact]
 		public void CreditsDemoAndEndingGoOnByTheirButtonsAndTheEndingRevealsItsText()
 		{
 			var game = new GameRun();
