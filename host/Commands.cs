@@ -160,12 +160,14 @@ namespace Host
 		static readonly Vector3 Offscreen = new Vector3(-100000, -100000);
 
 		/// <summary>"point COLUMN ROW" puts the mouse at that board cell's place on the screen (the
-		/// collider there gets OnMouse* messages), "point NAME" over that interface object (pointer
-		/// enter/exit events, and the pointer counts as over the interface), "point none" off both.</summary>
+		/// collider there gets OnMouse* messages), "point NAME" at that object's place if it has a
+		/// collider (a spider), else over that interface object (pointer enter/exit events, and the
+		/// pointer counts as over the interface), "point none" off both.</summary>
 		static void PointAt(string rest)
 		{
 			string[] w = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			GameObject ui = w.Length == 1 && w[0] != "none" ? Named(w[0]) : null;
+			GameObject named = w.Length == 1 && w[0] != "none" ? Named(w[0]) : null;
+			GameObject ui = named && !named.GetComponent<Collider2D>() ? named : null;
 			if (hoveredUI != ui)
 			{
 				GameObject left = hoveredUI;
@@ -174,13 +176,15 @@ namespace Host
 				if (ui) Engine.Deliver(() => Pointer<IPointerEnterHandler>(ui, h => h.OnPointerEnter(Event(ui))));
 			}
 			EventSystem.current.pointerOverUI = ui != null;
+			// Through the camera that shows it: the level interface's for what the interface holds, else the board's.
+			if (named && !ui) { LevelInterface li = named.GetComponentInParent<LevelInterface>(); Engine.PointAt((li ? li.CameraInterface : Board.board.BoardCamera).WorldToScreenPoint(named.transform.position)); return; }
 			if (w.Length < 2) { Engine.PointAt(Offscreen); return; }
 			BoardTab tab = Board.board ? Board.board.BoardTabinColunaLinha(int.Parse(w[0]), int.Parse(w[1])) : null;
 			Engine.PointAt(tab ? Board.board.BoardCamera.WorldToScreenPoint(tab.transform.position) : throw new ArgumentException("No board cell " + rest));
 		}
 
-		/// <summary>"drag NAME C R": press on an interface object, drag it over board cell C R and
-		/// let go there, with the events Unity's event system sends.</summary>
+		/// <summary>"drag NAME C R" or "drag NAME TARGET": press on an interface object, drag it over board
+		/// cell C R (or an object with a collider) and let go there, with the events Unity's event system sends.</summary>
 		static void Drag(string rest)
 		{
 			string[] w = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -188,7 +192,7 @@ namespace Host
 			PointerEventData e = Event(source);
 			PointAt(w[0]);
 			Deliver(() => { Pointer<IPointerDownHandler>(source, h => h.OnPointerDown(e)); Pointer<IBeginDragHandler>(source, h => h.OnBeginDrag(e)); });
-			PointAt(w[1] + " " + w[2]);
+			PointAt(string.Join(' ', w.Skip(1)));
 			for (int i = 0; i < 5; i++) Deliver(() => Pointer<IDragHandler>(source, h => h.OnDrag(e)));
 			Deliver(() => Pointer<IEndDragHandler>(source, h => h.OnEndDrag(e)));
 		}

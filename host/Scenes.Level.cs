@@ -70,12 +70,15 @@ namespace Host
 			Btn("btMenu", li, li.Menu);
 			li.labelNoValidMoves = Add<TextMeshProUGUI>("labelNoValidMoves", li, false);
 			li.labelNoValidMoves.text = "No more moves: shuffling";
-			// The spiders a level wakes (Info.Spiders): each throws webs on the board; fire and smoke show when it burns.
+			// The spiders a level wakes (Info.Spiders): each hangs apart above the board, over no cell, and throws
+			// webs on it; a torch brought over one (its collider) burns it, with fire and smoke.
 			for (int i = 1; i <= 2; i++)
 			{
 				var spider = Add<Spider>("Spider" + i, li);
 				spider.AranhaNumero = i;
 				spider.gameObject.AddComponent<SpriteRenderer>();
+				spider.gameObject.AddComponent<BoxCollider2D>();
+				spider.transform.localPosition = new Vector3(320 * i - 160, 1200);
 				(spider.Fire, spider.Smoke) = (Go("Fire", spider, false), Go("Smoke", spider, false));
 			}
 

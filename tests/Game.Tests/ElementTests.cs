@@ -90,6 +90,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATorchOfLevelThreeDraggedOntoTheSpiderBurnsItAndALowerOneDoesNot()
+		{
+			foreach (int level in new[] { 3, 2 })
+			{
+				var game = new GameRun();
+				game.WriteSave("{\"ActivePlayerIndex\":0,\"UnlockedGame\":true,\"playerList\":[{\"SaveData\":{\"Name\":\"Ann\",\"NeedShowIntro\":false,\"ShowHelp\":false," +
+					"\"Level\":19,\"PowerUp\":[{\"PowerUp\":2,\"Level\":" + level + ",\"Unlocked\":true,\"Tokens\":500}]}}]}");
+				string[] s = game.Play(GameRun.ToMainMenu + "LoadingScreen.LoadLevel level\nwait 10\nshow\ndrag PowerUp_Torch Spider1\nwait 5\nshow\nSpider1.get_isActiveAndEnabled\n").Split("scene: ");
+				int Score(string screen) => int.Parse(Regex.Match(screen, @"score (\d+)").Groups[1].Value);
+				var save = game.ReadSave();
+				var torch = save["playerList"][0]["SaveData"]["PowerUp"].First(p => (int)p["PowerUp"] == 2);
+				var burner = save["AchievementsList"].First(a => (string)a["Name"] == "achiev_12");
+				Assert.Empty(game.Exceptions);
+				Assert.Equal(level < 3, s[2].Contains("= True"));
+				Assert.True(level < 3 ? Score(s[2]) == Score(s[1]) : Score(s[2]) >= Score(s[1]) + 500);
+				Assert.Equal((level < 3 ? 0 : 1, 28, level < 3 ? 500 : 0), ((int)burner["Qtde"], (int)burner["QtdeMax"], (int)torch["Tokens"]));
+			}
+		}
+
+		[Fact]
 		public void AKeyThatReachesTheBottomFliesToItsLockWhichOpensTheDoorBehindIt()
 		{
 			var game = Level("2@ 3@ 4 5 2/L 4 5 2 3/2 3 K 4 5/4 2 5 2 2", "Gate 9");
