@@ -894,10 +894,14 @@ public class BoardEditor : MonoBehaviour
 
 	/// <summary>
 	/// Saves the current level before leaving it. The load waits until the end of the frame so the
-	/// cleared board is gone first.
+	/// cleared board is gone first. A new board (level -1) has no number to save or step from.
 	/// </summary>
 	public void NextLevel()
 	{
+		if (Board.board.Info.Level == -1)
+		{
+			return;
+		}
 		this.SaveOk();
 		BoardSaveLoad.ClearCurrentBoard();
 		this.StartCoroutine(this.NextLevelCoroutine());
@@ -928,6 +932,10 @@ public class BoardEditor : MonoBehaviour
 
 	public void PriorLevel()
 	{
+		if (Board.board.Info.Level == -1)
+		{
+			return;
+		}
 		this.SaveOk();
 		BoardSaveLoad.ClearCurrentBoard();
 		this.StartCoroutine(this.PriorLevelCoroutine());

@@ -802,6 +802,7 @@ public class BoardTab : MonoBehaviour
 		border1Sprite.gameObject.SetActive(false);
 		border2Sprite.gameObject.SetActive(false);
 		border3Sprite.gameObject.SetActive(false);
+		border4Sprite.gameObject.SetActive(false);
 	}
 
 	public string TileSprite()
@@ -850,9 +851,8 @@ public class BoardTab : MonoBehaviour
 
 	public void OnMouseExit()
 	{
-		// The condition assigns this tab to TabFocused and tests the result, so it is always true
-		// and TabFocused always ends up null after exit, whichever tab held focus.
-		if ((TabFocused = this))
+		// Only the tab that holds focus gives it up on exit.
+		if (TabFocused == this)
 		{
 			TabFocused = null;
 		}

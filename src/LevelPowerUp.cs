@@ -318,11 +318,10 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 	    // canvas scale.
 	    if (RectTransformUtility.ScreenPointToWorldPointInRectangle(GameCanvas, eventData.position, eventData.pressEventCamera, out globalMousePos))
 	    {
-		    ItemSpriteRect.position = globalMousePos;
+		    ItemSpriteRect.position = globalMousePos + DragOffSet;
 	    }
 	    Draging = true;
 	    HideHelp();
-        transform.position += DragOffSet;
     }
 
     public void OnEndDrag(PointerEventData eventData)

@@ -42,10 +42,13 @@ public class LevelPowerUpBar : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-	    // With no power-up chosen the preview list is emptied every frame, so no stale targets
-	    // stay marked.
+	    // With no power-up chosen the preview list and the hovered tile are cleared every frame,
+	    // so no stale targets stay marked.
 	    if (ActivePowerUp==null) 
+	    {
             TokensAfetados.Clear();
+            TokenEmFoco = null;
+	    }
 
 	    if (Main.main.MainConfig.CheatMode)
 	    {

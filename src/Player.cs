@@ -256,13 +256,15 @@ public class Player
 	}
 
 	/// <summary>
-	/// Unlocked level follows the current level, so replaying an earlier level and advancing can
-	/// lower UnlockedLevel.
+	/// Unlocked level only ever grows, so replaying an earlier level and advancing does not lower it.
 	/// </summary>
 	public void NextLevel()
 	{
 		SaveData.Level++;
-		SaveData.UnlockedLevel = SaveData.Level;
+		if (SaveData.Level > SaveData.UnlockedLevel)
+		{
+			SaveData.UnlockedLevel = SaveData.Level;
+		}
 	}
 
 	/// <summary>

@@ -110,8 +110,7 @@ public class Spider : MonoBehaviour {
 				// center, chained by their delays.
 				transform.DOLocalRotate (new Vector3 (0, 0, -25), 1.6f).SetEase (Ease.InOutSine);
 				transform.DOLocalRotate (new Vector3 (0, 0, 25), 3.2f).SetDelay(1.6f).SetEase (Ease.InOutSine);
-				transform.DOLocalRotate (new Vector3 (0, 0, 0), 1.6f).SetDelay(4.8f).SetEase (Ease.InOutSine);
-				Balancando = false;
+				transform.DOLocalRotate (new Vector3 (0, 0, 0), 1.6f).SetDelay(4.8f).SetEase (Ease.InOutSine).OnComplete (() => Balancando = false);
 				NextBalancada = UnityEngine.Random.Range(5,15);
 			}
 		}
@@ -133,13 +132,12 @@ public class Spider : MonoBehaviour {
 		int loopBreak = 0;
 		Token Token = Board.board.RandomToken ();
 		// Gives up after 10 rerolls without a free token, so a busy board never stalls the frame.
-		while ((Token.EmMovimento>0 || Token.TempoParado <=0.5f || Token.FazendoSwapCom!=null || Token.Morrendo || Token.Blocked) && loopBreak<10) {
+		while (Token.EmMovimento>0 || Token.TempoParado <=0.5f || Token.FazendoSwapCom!=null || Token.Morrendo || Token.Blocked) {
+			if (loopBreak >= 10) {
+				return;
+			}
 			Token = Board.board.RandomToken ();
 			loopBreak++;
-		}
-
-		if (loopBreak >= 10) {
-			return;
 		}
 
 		if (Token) {

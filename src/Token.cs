@@ -1642,7 +1642,9 @@ public class Token : MonoBehaviour {
 			if ( PresoPattern == TabObstacle.Web )
 			{
 				// The web is only removed when this 0.6 s animation completes, and the objective
-				// counters are updated at the same time.
+				// counters are updated at the same time; a second hit before then restarts it, so
+				// the web breaks and counts once.
+				Obstacle.transform.DOKill();
 				Obstacle.transform.DOScale(Vector3.one * 1.1f, 0.6f).SetEase(Ease.InOutBounce).OnComplete(delegate () {
 					PoolManager.Pools["BoardItems"].Spawn("web_break", transform.position, Quaternion.identity);
 					MasterAudio.PlaySound("sfx_web_break", 1.0f, null, 0);
@@ -1806,6 +1808,8 @@ public class Token : MonoBehaviour {
 	{
 		BoardTab t1 = this.Anexasdoem;
 		BoardTab t2 = _token.Anexasdoem;
+		// A token paired with itself keeps its tab.
+		if ( _token == this ) { return; }
 		
 		Desanexa();
 		// This relies on _token being FazendoShuffleCom, as it is when EndShuffle calls it.

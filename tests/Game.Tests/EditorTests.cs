@@ -105,7 +105,7 @@ namespace Game.Tests
 		public void SaveAsksForTheNumberTheFirstTimeLoadOpensByNumberAndNextAndPriorStepThroughTheSavedLevelsOnly()
 		{
 			var game = new GameRun();
-			string screen = game.Play(Open + Tool("Rock") + "click 1 1\npress btSaveAs\nshow\npress 4\n" + Tool("Gate") + "click 2 1\npress btSaveAs\npress 5\nwait 0.5\n" +
+			string screen = game.Play(Open + Tool("Rock") + "click 1 1\nkey right\nkey left\nwait 0.5\npress btSaveAs\nshow\npress 4\n" + Tool("Gate") + "click 2 1\npress btSaveAs\npress 5\nwait 0.5\n" +
 				"key left\nwait 0.5\nshow\nkey left\nwait 0.5\nshow\nkey right\nwait 0.5\nshow\nkey right\nwait 0.5\nshow\n" +
 				"press btLoad\npress 4\nwait 0.5\nshow\npress btSaveAs\npress btExpert\npress 4\nwait 0.5\nshow\n", "LevelEditor=true");
 			string[] shows = Shows(screen);
