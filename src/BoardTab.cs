@@ -596,7 +596,12 @@ public class BoardTab : MonoBehaviour
 		// A token that carries the same nonzero BlockedID as the caller is skipped, so one blast
 		// does not hit its own blocker twice.
 		if ((Token != null && Token.BlockedID > 0 && Token.BlockedID == _BlockedID) || IsInvisibleOrLocked()) return false;
-		if (Token && Token.Info.TipoToken == TipoToken.Imp) Token.KillImp();
+		// An imp counts once: like a rock or gate, its tab takes no other hit for a second.
+		if (Token && Token.Info.TipoToken == TipoToken.Imp)
+		{
+			Token.KillImp();
+			NaoPodeChecarQuebraAgora = 1;
+		}
 		if (Token && Token.Info.TipoToken >= TipoToken.Bigrock_01 && Token.Info.TipoToken <= TipoToken.Bigrock_08)
 		{
 			// Se é o cara de cima...  

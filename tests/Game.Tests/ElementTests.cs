@@ -76,6 +76,9 @@ namespace Game.Tests
 			string[] s = Run(game, Play + "show\nclick 4 1\nclick 4 2\nwait 3\nshow\nclick 4 3\nclick 5 3\nwait 3\nshow\n");
 			Assert.Equal((2, 1, 2), (Count(s[0], "I"), Count(s[1], "I"), Count(s[2], "I")));
 			Assert.Contains("goals: imp 1/9", s[2]);
+			// An L of token1 whose two arms both touch the imp in its corner kills it once.
+			s = Run(Level("1 2 3 4/1 I 4 2/2 1 1 3/1 3 2 4", "Imp 9"), Play + "click 1 3\nclick 1 4\nwait 4\nshow\n");
+			Assert.Contains("goals: imp 1/9", s[0]);
 		}
 
 		[Fact]
