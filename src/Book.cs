@@ -377,6 +377,8 @@ public class Book : MonoBehaviour
     {
         // Runs on every disable of the book, including the close at the end of the tearing scene.
         Map.instance.StartCoroutine(Map.instance.DelayedShowDialog());
+        // A close mid-scene stops CrystalCompletedAnimation: its flying amulet is hidden with it.
+        AmuletAnim.gameObject.SetActive(false);
     }
 
     public void PriorPage()
@@ -394,8 +396,9 @@ public class Book : MonoBehaviour
 
     public void DisableEnablePriorNextButtons()
     {
-        btPrior.gameObject.SetActive(Main.main.player.SaveData.ActivePageBook > 1);
+        // The torn book shows only its active spread, so neither button shows there.
+        btPrior.gameObject.SetActive(!Main.main.player.SaveData.BookRasgado && Main.main.player.SaveData.ActivePageBook > 1);
         // Same rule as NextPage, so the button shows only when NextPage would actually advance.
-        btNext.gameObject.SetActive(Main.main.player.SaveData.ActivePageBook < BookPages.Count && BookPages[Main.main.player.SaveData.ActivePageBook].LeftPageActive());
+        btNext.gameObject.SetActive(!Main.main.player.SaveData.BookRasgado && Main.main.player.SaveData.ActivePageBook < BookPages.Count && BookPages[Main.main.player.SaveData.ActivePageBook].LeftPageActive());
     }
 }

@@ -103,13 +103,26 @@ namespace Game.Tests
 			var game = new GameRun();
 			game.WriteSave(Save($"\"Level\":{level},\"UnlockedLevel\":{level},\"NeedUnlockBagBook\":false,\"BookRasgado\":true," +
 				"\"PlayerDialog\":{\"Dialogs\":[\"dialog1\",\"dialog3\",\"dialog6\",\"dialog8\",\"dialog8_2\",\"dialog20\"]}"));
-			string screen = game.Play(GameRun.ToMainMenu + "MainMenu.Play\nwait 12\nshow\n");
+			string screen = game.Play(GameRun.ToMainMenu + "MainMenu.Play\nwait 12\nshow\nbtPrior.get_isActiveAndEnabled\n");
 			Assert.Contains("dialogs: formBook", screen);
+			Assert.Contains("\n= False\n", screen); // the torn book shows only that spread
 			Assert.Contains((page % 2 == 1 ? "LeftPage" : "RightPage") + "/Number: " + page, screen);
 			Assert.DoesNotContain("Number: " + (page + 1), screen);
 			JToken player = Player(game);
 			Assert.Equal(spread, (int)player["ActivePageBook"]);
 			Assert.Equal(Enumerable.Range(1, page), player["UnlockedBookPages"].Select(p => (int)p).OrderBy(p => p));
+			Assert.Empty(game.Exceptions);
+		}
+
+		[Fact]
+		public void ABookClosedWhileItsAmuletFliesShowsNoStrayAmuletWhenOpenedAgain()
+		{
+			var game = new GameRun();
+			game.WriteSave(Save("\"Level\":7,\"UnlockedLevel\":7,\"NeedUnlockBagBook\":false,\"PlayerDialog\":{\"Dialogs\":[\"dialog1\",\"dialog3\",\"dialog6\"]}," +
+				"\"CrystalFoundList\":[{\"Name\":\"crystal_earth\",\"Qtde\":20,\"QtdeShowedAnimation\":20}]"));
+			string screen = game.Play(GameRun.ToMainMenu + "MainMenu.Play\nwait 11\nAmuletAnim.get_isActiveAndEnabled\npress btClose\nwait 3\n" +
+				"press btBookBagBook\nwait 1\nAmuletAnim.get_isActiveAndEnabled\n");
+			Assert.Contains("= True\n= False\n", screen);
 			Assert.Empty(game.Exceptions);
 		}
 
