@@ -72,7 +72,7 @@ public class LevelScore : MonoBehaviour,IPointerEnterHandler, IPointerExitHandle
         // MovementsLimit; each band drops a star once, guarded by its Derrubou flag.
         if (MovimentosFeitos <= Board.board.Info.Star3Moves)
         {
-            FillAmount = (Star3BarPos - (472 - Star3BarPos) * ((float)MovimentosFeitos / (float)Board.board.Info.Star3Moves));
+            FillAmount = (472 - (472 - Star3BarPos) * ((float)MovimentosFeitos / (float)Board.board.Info.Star3Moves));
         }
         else if (MovimentosFeitos <= Board.board.Info.Star2Moves)
         {
@@ -87,7 +87,7 @@ public class LevelScore : MonoBehaviour,IPointerEnterHandler, IPointerExitHandle
             }
             // Interpolates linearly from Star3BarPos toward Star2BarPos across the moves between
             // the two thresholds.
-            FillAmount = (Star2BarPos + (Star3BarPos - Star2BarPos) * ((float)(MovimentosFeitos - Board.board.Info.Star3Moves)) / (Board.board.Info.Star3Moves - Board.board.Info.Star2Moves));
+            FillAmount = (Star3BarPos + (Star3BarPos - Star2BarPos) * ((float)(MovimentosFeitos - Board.board.Info.Star3Moves)) / (Board.board.Info.Star3Moves - Board.board.Info.Star2Moves));
         }
         else
         {

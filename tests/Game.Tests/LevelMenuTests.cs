@@ -7,15 +7,16 @@ namespace Game.Tests
 	public class LevelMenuTests
 	{
 		/// <summary>A level of the test's own (LevelEditor on): rows of token colours, "c" an earth
-		/// crystal, gold tiles on row goldRow; the goal is that many token1. The default board has one
+		/// crystal, gold tiles on row goldRow; the goal is that many token1; star3 and star2 the moves of
+		/// three and two stars. The default board has one
 		/// swap only: cells 3 3 and 4 3, a line of token1.</summary>
-		static GameRun Level(string rows = "45433,52132,12414,45153,51241", int goal = 10, int goldRow = 0, string file = "001")
+		static GameRun Level(string rows = "45433,52132,12414,45153,51241", int goal = 10, int goldRow = 0, string file = "001", int star3 = 14, int star2 = 16)
 		{
 			var game = new GameRun();
 			string[] r = rows.Split(',');
 			game.WriteLevel(file, r.SelectMany((row, l) => row.Select((t, c) => t == 'c' ? (object)new { Linha = l + 1, Coluna = c + 1, TipoToken = 4, Token = "crystal_earth" }
 					: new { Linha = l + 1, Coluna = c + 1, Token = "token" + t, TokenSpecial = l + 1 == goldRow ? 1 : 0 })), 5, 5,
-				new { AvailableTokens = new[] { "token2", "token3", "token4", "token5" }, MovementsLimit = 20, Star1Moves = 20, Star2Moves = 16, Star3Moves = 14 },
+				new { AvailableTokens = new[] { "token2", "token3", "token4", "token5" }, MovementsLimit = 20, Star1Moves = 20, Star2Moves = star2, Star3Moves = star3 },
 				new
 				{
 					Objetives = new { Token1 = new { spriteId = "token1", Qtde = goal }, GoldTile = new { Qtde = goldRow > 0 ? r[0].Length : 0 } },
@@ -140,6 +141,18 @@ namespace Game.Tests
 			Assert.Contains("board: moves 0/20", s[1]);
 			Assert.Contains("dialogs: formHelp\n", s[2]);
 			Assert.Contains("labelHelp: Bring the key down", s[2]);
+			Assert.Empty(game.Exceptions);
+		}
+
+		[Fact]
+		public void TheMovesBarDrainsFromFullToTheThreeStarMarkThenOnTowardsTheTwoStarMark()
+		{
+			// A 1 at the start of row 4: a second swap, cells 1 5 and 2 5, lines up token1 in column 1.
+			var game = Level("45433,52132,12414,15153,51241", star3: 1, star2: 3);
+			const string Bar = "FillBarRectTransform.get_sizeDelta\n";
+			string screen = game.Play(GameRun.NewPlayer + Start + Bar + Swap + Bar + "click 1 5\nclick 2 5\nwait 2\n" + Bar + "show\n", "LevelEditor=true");
+			Assert.Contains("board: moves 2/20", screen);
+			Assert.Equal(new[] { "590.0", "118.3", "118.5" }, Regex.Matches(screen, @"= \(54\.0, (.*)\)").Select(m => m.Groups[1].Value));
 			Assert.Empty(game.Exceptions);
 		}
 
