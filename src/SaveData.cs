@@ -43,6 +43,7 @@ public class SaveData {
 		_MusicVolume = MusicVolume;
 		_SfxVolume = SfxVolume;
 		_CustomCursor = CustomCursor;
+		if (Main.main.player == null) return;
 		_GameMode = Main.main.player.SaveData.GameMode;
 		_Difficulty = Main.main.player.SaveData.Difficulty;
 		_ShowHelp = Main.main.player.SaveData.ShowHelp;
@@ -53,7 +54,7 @@ public class SaveData {
 	/// Compares only difficulty, not game mode.
 	/// </summary>
 	public bool ChangedGameMode(){
-		return _Difficulty != Main.main.player.SaveData.Difficulty;
+		return Main.main.player != null && _Difficulty != Main.main.player.SaveData.Difficulty;
 	}
 
 	/// <summary>
@@ -64,10 +65,12 @@ public class SaveData {
 		MusicVolume = _MusicVolume;
 		SfxVolume = _SfxVolume;
 		CustomCursor = _CustomCursor;	
-		Main.main.player.SaveData.GameMode = _GameMode;
-		Main.main.player.SaveData.Difficulty = _Difficulty;
-		Main.main.player.SaveData.ShowHelp = _ShowHelp;
-		Main.main.player.SaveData.ShowHint = _ShowHint;
+		if (Main.main.player != null) {
+			Main.main.player.SaveData.GameMode = _GameMode;
+			Main.main.player.SaveData.Difficulty = _Difficulty;
+			Main.main.player.SaveData.ShowHelp = _ShowHelp;
+			Main.main.player.SaveData.ShowHint = _ShowHint;
+		}
 
 		Main.main.SetFullScreen (FullScreen);
 		Main.main.SetMusicVolume (MusicVolume);

@@ -81,6 +81,7 @@ public class interfaceOptions : MonoBehaviour
     }
     private void UpdateGameMode()
     {
+        if (Main.main.player == null) return;
         labelGameMode.text = LocalizationManager.GetTranslation((Main.main.player.SaveData.GameMode == GameMode.gmChallenge ? "challenge" : "relaxed"));
         labelDifficulty.text = LocalizationManager.GetTranslation((Main.main.player.SaveData.Difficulty == Difficulty.Casual ? "casual" : "expert"));
     }
@@ -129,10 +130,12 @@ public class interfaceOptions : MonoBehaviour
 
     public void ShowHelp(bool _value)
     {
+        if (Main.main.player == null) return;
         Main.main.player.SaveData.ShowHelp = _value;
     }
     public void ShowHint(bool _value)
     {
+        if (Main.main.player == null) return;
         Main.main.player.SaveData.ShowHint = _value;
     }
     public void CustomCursor(bool _value)

@@ -20,6 +20,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OptionsOpenAndCloseBeforeAnyPlayerIsMade()
+		{
+			var game = new GameRun();
+			string[] s = game.Play(GameRun.ToMainMenu + Open + "set cbShowHelp off\nshow\ninterfaceOptions.Cancel\nwait 1\nshow\n" + Open + "interfaceOptions.Ok\nwait 1\nshow\n").Split("scene: ");
+			Assert.StartsWith("mainmenu\ndialogs: formCreatePlayer, formOptions(Clone)\n", s[1]);
+			Assert.StartsWith("mainmenu\ndialogs: formCreatePlayer\n", s[2]);
+			Assert.StartsWith("mainmenu\ndialogs: formCreatePlayer\n", s[3]);
+			Assert.Empty(game.Exceptions);
+		}
+
+		[Fact]
 		public void CancelPutsEveryValueBack()
 		{
 			var game = new GameRun();
