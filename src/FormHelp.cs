@@ -82,7 +82,10 @@ public class formHelp : MonoBehaviour
         }
         else
         {
-            Main.main.player.SaveData.ShowHelp = ShowHelp.isOn;
+            if (ShowHelp)
+            {
+                Main.main.player.SaveData.ShowHelp = ShowHelp.isOn;
+            }
             Dialogs.CloseDialog(gameObject);
             if (onCompleted != null)
             {
