@@ -144,10 +144,10 @@ public class LevelInterface : MonoBehaviour {
 		LevelStartImage.color = new Color(LevelStartImage.color.r, LevelStartImage.color.g, LevelStartImage.color.b, 0);
 		LevelStartText.transform.localScale = new Vector3(0, 0, 1);
 		LevelStartText.transform.DOScale(Vector3.one, 1).SetDelay(0.5f).SetEase(Ease.OutBack);
-		// The rotation loops forever; it is stopped by DOKill when the fade-out completes.
+		// The rotation and the alpha pulse loop forever; they are stopped when the fade-out completes.
 		LevelStartImage.transform.DOLocalRotate(new Vector3(0, 0, 180), 2.5f, RotateMode.FastBeyond360).SetLoops(-1, LoopType.Incremental).SetEase(Ease.Linear).SetRelative();
 		DOTween.ToAlpha(() => LevelStartImage.color, x => LevelStartImage.color = x, 0.4f, 0.3f).SetDelay(0.5f);
-		DOTween.ToAlpha(() => LevelStartImage.color, x => LevelStartImage.color = x, 0.2f, 1).SetDelay(0.8f).SetLoops(-1, LoopType.Yoyo);
+		Tween AlphaLoop = DOTween.ToAlpha(() => LevelStartImage.color, x => LevelStartImage.color = x, 0.2f, 1).SetDelay(0.8f).SetLoops(-1, LoopType.Yoyo);
 		LevelStartImage.transform.DOScale(Vector3.one * 0.9f, 0.5f).SetLoops(-1, LoopType.Yoyo);
 		LevelStartText.transform.DOScale(new Vector3(0, 0, 1), 1).SetDelay(2.5f).SetEase(Ease.InBack).OnComplete(delegate() {
 			LevelStartText.gameObject.SetActive(false);
@@ -160,6 +160,7 @@ public class LevelInterface : MonoBehaviour {
 			Playing = true;
 			CanShowHelp = true;
 			LevelStartImage.transform.DOKill();
+			AlphaLoop.Kill();
 		});
         
 

@@ -246,7 +246,7 @@ public class MapDialog : MonoBehaviour
 				Personagens[5].gameObject.SetActive(value: false);
 				Personagens[6].gameObject.SetActive(value: false);
 			}
-			if (_Char == 5)
+			if (_Char != 1 && _Char != 5)
 			{
 				Personagens[_Char - 1].gameObject.SetActive(value: true);
 				Personagens[_Char - 1].color = new Color(1f, 1f, 1f, 0f);

@@ -127,6 +127,10 @@ public class PublisherSplash : MonoBehaviour
 			{
 				Delay = 0f;
 				SplashNow++;
+				if (SplashNow == 2 && !(bool)Splash2)
+				{
+					SplashNow++;
+				}
 				if (SplashNow == 2 && (bool)Splash2)
 				{
 					Black.FadeIn(ShowSplash2);
