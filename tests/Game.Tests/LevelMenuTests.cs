@@ -8,8 +8,7 @@ namespace Game.Tests
 	{
 		/// <summary>A level of the test's own (LevelEditor on): rows of token colours, "c" an earth
 		/// crystal, gold tiles on row goldRow; the goal is that many token1; star3 and star2 the moves of
-		/// three and two stars. The default board has one
-		/// swap only: cells 3 3 and 4 3, a line of token1.</summary>
+		/// three and two stars. The default board has one swap only: cells 3 3 and 4 3, a line of token1.</summary>
 		static GameRun Level(string rows = "45433,52132,12414,45153,51241", int goal = 10, int goldRow = 0, string file = "001", int star3 = 14, int star2 = 16)
 		{
 			var game = new GameRun();
