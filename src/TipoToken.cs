@@ -1,6 +1,6 @@
 /// <summary>
 /// What a token is. Stored as a number in level files (BoardTabSave.TipoToken), and Token.cs checks
-/// ranges by number: 6-9 keys, 10-13 locks, 14-17 power-ups that explode, 18-25 the big-rock parts.
+/// ranges of values: 6-9 keys, 10-13 locks, 14-17 power-ups that explode, 18-25 the big-rock parts.
 /// BoardTab.cs and LevelPowerUpBar.cs check Heli_Dn..Heli_Up, Ambulance1..Cop and Anel1..Anel8.
 /// </summary>
 public enum TipoToken

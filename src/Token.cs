@@ -221,15 +221,15 @@ public class Token : MonoBehaviour {
 
 		}
 				
-		float TempoDelayPImeiroFoco = 0;
-		float TempoDelayPrimeiroPoder = 0;
-		float TempoDelayPrimeiroV = 0;
-		float TempoDelayPrimeiroH = 0;
+		float TempoDelayCima = 0;
+		float TempoDelayEsquerda = 0;
+		float TempoDelayDireita = 0;
+		float TempoDelayBaixo = 0;
 		float TempoDelayAtual = 0;
 		
 		// Every cell hit by this explosion gets the same random ID, from 1 to 1999.
 		// QuebraAnexadoLaterais passes it on when the cell's neighbours are broken.
-		int BlockedID = UnityEngine.Random.Range(1,2000);
+		int ExplosaoID = UnityEngine.Random.Range(1,2000);
 		for(var i = 0; i < TabsEmVolta.Count; i++)
 		{
 			BoardTab _Tab = TabsEmVolta[i];
@@ -261,26 +261,26 @@ public class Token : MonoBehaviour {
 							// The right arm steps 0.02 s per cell (0, 0.02, 0.04); the others step
 							// 0.01 s.
 							if ( Anexasdoem.Coluna < _Tab.Coluna) {
-								TempoDelayAtual = TempoDelayPrimeiroV;
-								TempoDelayPrimeiroV = TempoDelayPrimeiroV + 0.02f;
+								TempoDelayAtual = TempoDelayDireita;
+								TempoDelayDireita = TempoDelayDireita + 0.02f;
 							}
 							else if ( Anexasdoem.Coluna > _Tab.Coluna) {
-								TempoDelayAtual = TempoDelayPrimeiroPoder;
-								TempoDelayPrimeiroPoder = TempoDelayPrimeiroPoder + 0.01f;
+								TempoDelayAtual = TempoDelayEsquerda;
+								TempoDelayEsquerda = TempoDelayEsquerda + 0.01f;
 							}
 							else if ( Anexasdoem.Linha > _Tab.Linha) {
-								TempoDelayAtual = TempoDelayPImeiroFoco;
-								TempoDelayPImeiroFoco = TempoDelayPImeiroFoco + 0.01f;
+								TempoDelayAtual = TempoDelayCima;
+								TempoDelayCima = TempoDelayCima + 0.01f;
 							}
 							else if ( Anexasdoem.Linha < _Tab.Linha) {
-								TempoDelayAtual = TempoDelayPrimeiroH;
-								TempoDelayPrimeiroH = TempoDelayPrimeiroH + 0.01f;
+								TempoDelayAtual = TempoDelayBaixo;
+								TempoDelayBaixo = TempoDelayBaixo + 0.01f;
 							}
 							BombParticle particula = PoolManager.Pools["BoardItems"].Spawn("BombParticle", transform.position, Quaternion.identity).GetComponent<BombParticle>();
 							particula.Play( _Tab.Token, TempoDelayAtual);
 							
 							_Tab.Token.SetBlocked("ExplodePowerUp - PowerUp");
-							_Tab.Token.BlockedID = BlockedID;
+							_Tab.Token.BlockedID = ExplosaoID;
 							TempoDelayAtual = TempoDelayAtual + 0.01f;
 						}
 					}
@@ -335,7 +335,7 @@ public class Token : MonoBehaviour {
 	{
 		// Level items and enum values 6 to 13 cannot be destroyed by power-up explosions.
 		if ((Info.TipoToken == TipoToken.LevelItem) ||
-		    ((int)Info.TipoToken >= 6 && (int)Info.TipoToken <= 13)
+		    (Info.TipoToken >= TipoToken.Key1 && Info.TipoToken <= TipoToken.Lock4)
 		)
 		{
 			return false;
@@ -375,7 +375,7 @@ public class Token : MonoBehaviour {
 		tokenSprite.color = Color.white;
 		BlockedID = 0;
 		ItemSprite.transform.localEulerAngles = Vector3.zero;
-		ItemSprite.transform.transform.localScale = Vector3.one;
+		ItemSprite.transform.localScale = Vector3.one;
 		ItemSprite.gameObject.SetActive(false);
 		Info.PodeCair = true;
 		transform.eulerAngles = Vector3.zero;
@@ -653,14 +653,14 @@ public class Token : MonoBehaviour {
 		FazendoSwapCom = trocaCom;
 		trocaCom.FazendoSwapCom = this;
 		BoardTab tabContraria = trocaCom.Anexasdoem;
-		BoardTab tabContraria2 = Anexasdoem;
+		BoardTab tabPropria = Anexasdoem;
 		// Both tokens are detached before either is reattached. Because of how the Anexasdoem
 		// setter works, going straight to the new tabs would clear the tab the first token had
 		// just claimed.
 		trocaCom.Anexasdoem = null;
 		Anexasdoem = null;
 		Anexasdoem = tabContraria;
-		trocaCom.Anexasdoem = tabContraria2;
+		trocaCom.Anexasdoem = tabPropria;
 		if ( Voltando == false) {
 			// Only the forward swap calls AcabouSwap when it completes. The swap back passes
 			// Voltando and has no callback, so a failed move cannot start another round of match
@@ -794,8 +794,7 @@ public class Token : MonoBehaviour {
 	{
 		// PodeFocar(false) leaves out the obstacle check, so a token trapped in web or ice can
 		// still be part of a match. KillMatch then breaks the obstacle instead of the token.
-		bool Status = this.PodeFocar(false) && this.BlockedMatchTickCount <= 0 && this.Info.TipoToken == TipoToken.Token;
-		return Status;
+		return this.PodeFocar(false) && this.BlockedMatchTickCount <= 0 && this.Info.TipoToken == TipoToken.Token;
 	}
 	
 	public bool PodeFocar(bool _ChecagemCompleta = true) 
@@ -929,7 +928,7 @@ public class Token : MonoBehaviour {
 	void VerificaCoisasChegaramNoFinalDaTela() {
 		// Enum values 6 to 9 take this path. Destino falls through to Lock4 for any value that is
 		// not Key1 to Key3.
-		if ( ( (int)Info.TipoToken >= 6 && (int)Info.TipoToken <= 9 ) && ChegouNoFinalDaTela() && EmMovimento == 0 && FazendoSwapCom == false) {
+		if ( ( Info.TipoToken >= TipoToken.Key1 && Info.TipoToken <= TipoToken.Key4 ) && ChegouNoFinalDaTela() && EmMovimento == 0 && !FazendoSwapCom) {
 			Desanexa();
 			MasterAudio.PlaySound("levelitem_found", 1.0f, null, 0);
 			
@@ -959,7 +958,7 @@ public class Token : MonoBehaviour {
 			// the rest of the animation.
 			this.Despawn();
 		}
-		if (this.Info.TipoToken == TipoToken.LevelItem && this.ChegouNoFinalDaTela() && this.EmMovimento == 0 && this.FazendoSwapCom == false)
+		if (this.Info.TipoToken == TipoToken.LevelItem && this.ChegouNoFinalDaTela() && this.EmMovimento == 0 && !this.FazendoSwapCom)
 		{
 			this.Desanexa();
 			// Each objective that asks for this item gets its own flying effect. The extra Despawn
@@ -1044,7 +1043,7 @@ public class Token : MonoBehaviour {
 		for ( int _linha = ( Anexasdoem.Linha +1); _linha <= Board.board.Info.TotalLinhas -1; _linha++)
 		{
 			if ( !Board.board.Tabs[Anexasdoem.Coluna, _linha].IsInvisibleOrLocked() ) { 
-				if ( Board.board.Tabs[Anexasdoem.Coluna, _linha].Token && (int)Board.board.Tabs[Anexasdoem.Coluna, _linha].Token.Info.TipoToken >= 10 && (int)Board.board.Tabs[Anexasdoem.Coluna, _linha].Token.Info.TipoToken <= 13 ) {
+				if ( Board.board.Tabs[Anexasdoem.Coluna, _linha].Token && Board.board.Tabs[Anexasdoem.Coluna, _linha].Token.Info.TipoToken >= TipoToken.Lock1 && Board.board.Tabs[Anexasdoem.Coluna, _linha].Token.Info.TipoToken <= TipoToken.Lock4 ) {
 					continue;
 				} else {
 					Chegou = false;
@@ -1352,7 +1351,7 @@ public class Token : MonoBehaviour {
 		
 		// Enum values 14 to 17, the range Mata treats as power-ups, pop in and cannot be focused
 		// until the scale tween ends.
-		if ((int)_tipo >= 14 && (int)_tipo <= 17) {
+		if (_tipo >= TipoToken.PowerUp01 && _tipo <= TipoToken.PowerUp03B) {
 			AnimandoTween = true;
 			tokenSprite.transform.localScale = new Vector3(0,0,1);
 			tokenSprite.transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack).OnComplete(delegate () {
@@ -1388,7 +1387,7 @@ public class Token : MonoBehaviour {
 
 
 		// Enum values 6 to 13 draw one sorting layer above regular tokens, at 6 instead of 5.
-		if ( (int)Info.TipoToken >= 6 && (int)Info.TipoToken <= 13 ) {
+		if ( Info.TipoToken >= TipoToken.Key1 && Info.TipoToken <= TipoToken.Lock4 ) {
 			tokenSprite.sortingOrder = 6;
 		}
          
@@ -1402,9 +1401,7 @@ public class Token : MonoBehaviour {
 	}
 	public bool PodeCair()
 	{
-		bool Status = Aparecendo == false && AnimandoTween == false && !Morrendo && !Blocked && Info.PodeCair && PresoPattern == TabObstacle.None && !DOTween.IsTweening(transform) && BlockedMatchTickCount <= 0 && FazendoShuffleCom == null && FazendoSwapCom == null;
-        
-		return Status;
+		return Aparecendo == false && AnimandoTween == false && !Morrendo && !Blocked && Info.PodeCair && PresoPattern == TabObstacle.None && !DOTween.IsTweening(transform) && BlockedMatchTickCount <= 0 && FazendoShuffleCom == null && FazendoSwapCom == null;
 	}
 	
 	public void Desanexa()
@@ -1700,7 +1697,7 @@ public class Token : MonoBehaviour {
 			return false;
 		}
 		// Power-up types explode instead of dying, and ExplodePowerUp sets Morrendo itself.
-		if ((int)Info.TipoToken >= 14 && (int)Info.TipoToken <= 17 )
+		if (Info.TipoToken >= TipoToken.PowerUp01 && Info.TipoToken <= TipoToken.PowerUp03B )
 		{
 			ExplodePowerUp();
 			return false;
@@ -1721,7 +1718,7 @@ public class Token : MonoBehaviour {
 		this.tokenname = _tokenname == string.Empty ? Board.board.Info.AvailableTokens[UnityEngine.Random.Range(0,Board.board.Info.AvailableTokens.Count)] : _tokenname;
 		Info.TokenSprite = tokenname;
 		// Enum values 18 to 25 draw through the Rock renderer and hide the main sprite.
-		if ( (int)Info.TipoToken >= 18 && ((int)Info.TipoToken <= 25 )) {
+		if ( Info.TipoToken >= TipoToken.Bigrock_01 && (Info.TipoToken <= TipoToken.Bigrock_08 )) {
 			this.Rock.gameObject.SetActive(true);
 			Rock.GetComponent<SpriteRenderer>().sprite = Board.board.getTokenSprite(tokenname);
 			this.tokenSprite.enabled = false;
@@ -1732,7 +1729,7 @@ public class Token : MonoBehaviour {
 		{
 			this.Rock.gameObject.SetActive(false);
 			this.tokenSprite.sprite = Board.board.getTokenSprite(tokenname);
-			this.tokenSprite.enabled = (int)Info.TipoToken >= 6 && (int)Info.TipoToken <= 9 ? false :  true;
+			this.tokenSprite.enabled = Info.TipoToken >= TipoToken.Key1 && Info.TipoToken <= TipoToken.Key4 ? false :  true;
 		}
 		
 		if (Info.TipoToken == TipoToken.Token) {
@@ -1862,7 +1859,7 @@ public class Token : MonoBehaviour {
 	{
 		// Each shake lasts 1/_speed s and loops 3*_speed times. At speed 5 that is 15 loops of 0.2
 		// s, 3 s in all.
-		transform.transform.DOShakeRotation(1.0f / _speed, new Vector3(0,0,15), 10, 90, true).SetLoops((int)(3 * _speed), LoopType.Yoyo);	
+		transform.DOShakeRotation(1.0f / _speed, new Vector3(0,0,15), 10, 90, true).SetLoops((int)(3 * _speed), LoopType.Yoyo);	
 	}
 	
 	public bool NaPosicaoAnexado()
@@ -1883,9 +1880,9 @@ public class Token : MonoBehaviour {
 		// The horizontal scan fills CombinandoComColuna and the vertical scan fills
 		// CombinandoComLinha. Each direction stops at the first cell that cannot combine or has a
 		// different TokenID.
-		for (var _loopYmenos = Anexasdoem.Coluna -1; _loopYmenos > 0; _loopYmenos--)
+		for (var coluna = Anexasdoem.Coluna -1; coluna > 0; coluna--)
 		{
-			bAtual = Board.board.Tabs[_loopYmenos,Anexasdoem.Linha];
+			bAtual = Board.board.Tabs[coluna,Anexasdoem.Linha];
 			if (bAtual.TemAlgo() && bAtual.Token.PodeCombinar() && bAtual.Token.TokenID == TokenID )
 			{
 				CombinandoComColuna.Add(bAtual.Token);
@@ -1895,9 +1892,9 @@ public class Token : MonoBehaviour {
 				break;
 		}
 		
-		for (var _loopYplus = Anexasdoem.Coluna +1; _loopYplus < Board.board.Info.TotalColunas -1; _loopYplus++)
+		for (var coluna = Anexasdoem.Coluna +1; coluna < Board.board.Info.TotalColunas -1; coluna++)
 		{
-			bAtual = Board.board.Tabs[_loopYplus,Anexasdoem.Linha];
+			bAtual = Board.board.Tabs[coluna,Anexasdoem.Linha];
 			if (bAtual.TemAlgo()&& bAtual.Token.PodeCombinar() && bAtual.Token.TokenID == TokenID)
 			{
 				CombinandoComColuna.Add(bAtual.Token);
@@ -1911,9 +1908,9 @@ public class Token : MonoBehaviour {
 		if (CombinandoComColuna.Count < 2)
 			CombinandoComColuna.Clear();
 		
-		for (var _loopXmenos = Anexasdoem.Linha -1; _loopXmenos > 0; _loopXmenos--)
+		for (var linha = Anexasdoem.Linha -1; linha > 0; linha--)
 		{
-			bAtual = Board.board.Tabs[Anexasdoem.Coluna,_loopXmenos];
+			bAtual = Board.board.Tabs[Anexasdoem.Coluna,linha];
 			if (bAtual.TemAlgo()&& bAtual.Token.PodeCombinar() && bAtual.Token.TokenID == TokenID)
 			{
 				CombinandoComLinha.Add(bAtual.Token);
@@ -1923,9 +1920,9 @@ public class Token : MonoBehaviour {
 				break;
 		}
 		
-		for (var _loopXplus = Anexasdoem.Linha +1; _loopXplus < Board.board.Info.TotalLinhas -1; _loopXplus++)
+		for (var linha = Anexasdoem.Linha +1; linha < Board.board.Info.TotalLinhas -1; linha++)
 		{
-			bAtual = Board.board.Tabs[Anexasdoem.Coluna,_loopXplus];
+			bAtual = Board.board.Tabs[Anexasdoem.Coluna,linha];
 			if (bAtual.TemAlgo()&& bAtual.Token.PodeCombinar() && bAtual.Token.TokenID == TokenID)
 			{
 				CombinandoComLinha.Add(bAtual.Token);
