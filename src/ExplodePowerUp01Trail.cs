@@ -15,8 +15,8 @@ public class ExplodePowerUp01Trail : MonoBehaviour
     
     public static void Spawn(Token Origem,Token Destino)
     {
-        var surprise=PoolManager.Pools["BoardItems"].Spawn("ExplodePowerUp1Trail",Origem.transform.position,Quaternion.identity).GetComponent<ExplodePowerUp01Trail>();
-        surprise.Kill(Destino);
+        var trail=PoolManager.Pools["BoardItems"].Spawn("ExplodePowerUp1Trail",Origem.transform.position,Quaternion.identity).GetComponent<ExplodePowerUp01Trail>();
+        trail.Kill(Destino);
     }
     
     /// <summary>
