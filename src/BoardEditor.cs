@@ -251,7 +251,7 @@ public class BoardEditor : MonoBehaviour
 		// IgnoreClick is set by SetOperation so the click that picks a tool from the palette does
 		// not also paint the tab under the cursor. It is cleared at the end of the next Update
 		// that does not return early.
-		if (!this.IgnoreClick && (bool)BoardTab.TabFocused && BoardTab.TabFocused.CanBeEdited())
+		if (!this.IgnoreClick && BoardTab.TabFocused && BoardTab.TabFocused.CanBeEdited())
 		{
 			if (Input.GetMouseButton(0))
 			{
@@ -265,14 +265,14 @@ public class BoardEditor : MonoBehaviour
 					{
 					case EditorOperation.CreateTab:
 						this.SetLastTabVisible(true);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
 						break;
 					case EditorOperation.Key:
 						this.SetLastTabVisible(true);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -301,7 +301,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.Lock:
 						this.SetLastTabVisible(true);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -353,7 +353,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.Rock:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -361,7 +361,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.Gate:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -369,7 +369,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.PowerUp1:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -377,7 +377,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.PowerUp3a:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -385,7 +385,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.PowerUp3b:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -393,7 +393,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.PowerUp2:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -401,7 +401,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.LevelItem:
 						this.SetLastTabVisible(true);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -409,7 +409,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.Imp:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -428,7 +428,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.Ice:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -451,7 +451,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.Web:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -460,7 +460,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.Token:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -468,7 +468,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.PowerUpHammer:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -476,7 +476,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.PowerUpLightning:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -484,7 +484,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.PowerUpStake:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -492,7 +492,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.PowerUpTorch:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -500,7 +500,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.PowerUpWand:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -508,7 +508,7 @@ public class BoardEditor : MonoBehaviour
 						break;
 					case EditorOperation.PowerUpWhirlwind:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -533,7 +533,7 @@ public class BoardEditor : MonoBehaviour
 						if (this.LastTabEdited.Visible)
 						{
 							this.LastTabEdited.Visible = false;
-							if ((bool)this.LastTabEdited.Token)
+							if (this.LastTabEdited.Token)
 							{
 								this.LastTabEdited.Token.Despawn();
 							}
@@ -562,17 +562,17 @@ public class BoardEditor : MonoBehaviour
 					case EditorOperation.PowerUpWhirlwind:
 						// A big rock is removed before despawning. This is the only obstacle that
 						// is cleaned up through the token before it goes away.
-						if (this.ActiveOperation == EditorOperation.Bigrock && (bool)this.LastTabEdited.Token)
+						if (this.ActiveOperation == EditorOperation.Bigrock && this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.RemoveBigRock();
 						}
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
 						break;
 					case EditorOperation.LevelItem:
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -601,7 +601,7 @@ public class BoardEditor : MonoBehaviour
 					// pattern.
 					case EditorOperation.Web:
 						this.SetLastTabVisible(false);
-						if ((bool)this.LastTabEdited.Token)
+						if (this.LastTabEdited.Token)
 						{
 							this.LastTabEdited.Token.Despawn();
 						}
@@ -661,7 +661,7 @@ public class BoardEditor : MonoBehaviour
 	/// </summary>
 	public void EditorNew(bool TwoPlayerMode = false)
 	{
-		Board.board.transform.localPosition = new Vector3((float)(TwoPlayerMode ? -530 : -450), Board.board.transform.localPosition.y, Board.board.transform.localPosition.z);
+		Board.board.transform.localPosition = new Vector3(TwoPlayerMode ? -530f : -450f, Board.board.transform.localPosition.y, Board.board.transform.localPosition.z);
 
 		this.Board.Info.TotalColunas = (TwoPlayerMode ? 17 : 15); 
 		this.Board.Info.TwoPlayer = TwoPlayerMode;
@@ -816,8 +816,8 @@ public class BoardEditor : MonoBehaviour
 
     public void LoadAvailableTokens()
     {
-        Toggle[] togglesA  = this.AvailableTokens.GetComponentsInChildren<Toggle>();
-		foreach (Toggle toggle in togglesA)
+        Toggle[] toggles = this.AvailableTokens.GetComponentsInChildren<Toggle>();
+		foreach (Toggle toggle in toggles)
 		{
 			toggle.isOn = Board.board.Info.AvailableTokens.Contains(toggle.name);
 		}
@@ -832,8 +832,8 @@ public class BoardEditor : MonoBehaviour
     public void SetAvailableTokens()
     {
         Board.board.Info.AvailableTokens.Clear();
-        Toggle[] togglesA = this.AvailableTokens.GetComponentsInChildren<Toggle>();
-		foreach (Toggle toggle in togglesA)
+        Toggle[] toggles = this.AvailableTokens.GetComponentsInChildren<Toggle>();
+		foreach (Toggle toggle in toggles)
 		{
 			if (toggle.isOn)
 			{
@@ -878,14 +878,13 @@ public class BoardEditor : MonoBehaviour
 		this.btSave.gameObject.SetActive(true);
 		this.btNew.gameObject.SetActive(true);
 		Main.main.player.SaveData.Level = Board.board.Info.Level;
-		BoardSaveLoad boardSaveLoad = new BoardSaveLoad(Board.board);
-		boardSaveLoad.Save();
+		new BoardSaveLoad(Board.board).Save();
 		if (BoardEditor.instance)
 		{
 			BoardEditor.instance.UpdateBoardObjectives();
 		}
 		this.labelLevelSaved.gameObject.SetActive(true);
-		this.labelLevelSaved.text = string.Concat(new object[]{"Level ", Board.board.Info.Level, " Saved! \n", Board.board.Info.Expert ? "EXPERT":"CASUAL"});
+		this.labelLevelSaved.text = "Level " + Board.board.Info.Level + " Saved! \n" + (Board.board.Info.Expert ? "EXPERT" : "CASUAL");
 		this.labelLevelSaved.transform.localScale = new Vector3(0f, 0f, 1f);
 		this.labelLevelSaved.transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack);
 		this.labelLevelSaved.transform.DOScale(new Vector3(0f, 0f, 1f), 0.5f).SetDelay(1f)
@@ -1032,20 +1031,20 @@ public class BoardEditor : MonoBehaviour
 	public void ShuffleTokens()
 	{
 		Board.board.Info.AvailableTokens.Clear();
-		Toggle[] togglesA = this.AvailableTokens.GetComponentsInChildren<Toggle>();
-		foreach (Toggle toggle in togglesA)
+		Toggle[] toggles = this.AvailableTokens.GetComponentsInChildren<Toggle>();
+		foreach (Toggle toggle in toggles)
 		{
 			toggle.isOn = false;
 		}
-		Toggle[] togglesB = (from n in togglesA
+		Toggle[] shuffledToggles = (from n in toggles
 		orderby Guid.NewGuid()
 		select n).ToArray<Toggle>();
 		// Picks the first five toggles of a random order. This needs at least five toggles under
 		// the panel.
 		for (int i = 0; i < 5; i++)
 		{
-			togglesB[i].isOn = true;
-			Board.board.Info.AvailableTokens.Add(togglesB[i].name);
+			shuffledToggles[i].isOn = true;
+			Board.board.Info.AvailableTokens.Add(shuffledToggles[i].name);
 		}
 		this.labelAvailableTokens.text = "Available Tokens (" + Board.board.Info.AvailableTokens.Count + ")";
 		this.UpdateBoardObjectives();
