@@ -112,12 +112,9 @@ public class BoardSaveLoad
         LevelItems = _board.LevelItems;
 
         BoardTabs = new List<BoardTabSave>();
-        BoardTab tab;
-        BoardTab[,] tabs = _board.Tabs;
         //salva as casas do tabuleiro
-        foreach (BoardTab t in tabs)
+        foreach (BoardTab tab in _board.Tabs)
         {
-            tab = t;
             if (tab.Visible)
             {
                 BoardTabs.Add(new BoardTabSave(tab));
@@ -146,7 +143,7 @@ public class BoardSaveLoad
         else
         {
             // Resources paths take no extension, so ".txt" is left off here.
-            filePath = "Levels/" + ((_level < 10) ? "00" : (_level < 100) ? "0" : string.Empty) + _level + ((Expert) ? "e" : string.Empty); ;
+            filePath = "Levels/" + ((_level < 10) ? "00" : (_level < 100) ? "0" : string.Empty) + _level + ((Expert) ? "e" : string.Empty);
         }
         // Set before loading so BoardTabSave.Load builds gold keys for this level.
         Main.main.player.SaveData.Level = _level;
@@ -167,11 +164,10 @@ public class BoardSaveLoad
         }
         if (bytes != null)
         {
-            string jsonString = string.Empty;
 #pragma warning disable CS0618 // Type or member is obsolete
             BoardSaveLoad _boardSave = new BoardSaveLoad();
 #pragma warning restore CS0618 // Type or member is obsolete
-            jsonString = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
+            string jsonString = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
             Newtonsoft.Json.JsonConvert.PopulateObject(jsonString, _boardSave);
             Board.board.Info = _boardSave.Info;
             Board.board.Configuration = _boardSave.Configuration;
@@ -267,12 +263,12 @@ public class BoardSaveLoad
 
         for (int i = 0; i < Board.board.TokenList.Count; i++)
         {
-            Token item = Board.board.TokenList[i];
-            if (item != null)
+            Token token = Board.board.TokenList[i];
+            if (token != null)
             {
-                if (PathologicalGames.PoolManager.Pools["BoardItems"].IsSpawned(item.transform))
+                if (PathologicalGames.PoolManager.Pools["BoardItems"].IsSpawned(token.transform))
                 {
-                    PathologicalGames.PoolManager.Pools["BoardItems"].Despawn(item.transform);
+                    PathologicalGames.PoolManager.Pools["BoardItems"].Despawn(token.transform);
                 }
             }
         }
