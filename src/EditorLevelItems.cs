@@ -27,26 +27,26 @@ public class EditorLevelItems : MonoBehaviour {
 	void Start () {
         gameObject.SetActive(true);
         Visible = false;
-        int linha = -68;
-        int coluna = -28;
+        int x = -68;
+        int y = -28;
 
         foreach (Sprite sprite in Sprites)
         {
-            GameObject btSprite = (GameObject)Instantiate(Prefab);
+            GameObject btSprite = Instantiate(Prefab);
             btSprite.name = "btLevelItem";
             btSprite.GetComponent<RectTransform>().SetParent(Content);
-            btSprite.GetComponent<RectTransform>().anchoredPosition = new Vector2(linha, coluna);
+            btSprite.GetComponent<RectTransform>().anchoredPosition = new Vector2(x, y);
             btSprite.GetComponent<EditorLevelItem>().Image.sprite = sprite;
             btSprite.GetComponent<Toggle>().group = ToggleGroup;
             LevelItems.Add(btSprite.GetComponent<EditorLevelItem>());
-            if (linha == -68)
+            if (x == -68)
             {
-                linha = 71;
+                x = 71;
             }
             else
             {
-                coluna -= 45;
-                linha = -68;
+                y -= 45;
+                x = -68;
             }
         }
     }

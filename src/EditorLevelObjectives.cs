@@ -21,20 +21,20 @@ public class EditorLevelObjectives : MonoBehaviour {
     /// </summary>
     void FixedUpdate()
     {
-        int linha = -40;
-        int colinha = -50;
+        int x = -40;
+        int y = -50;
         Board.board.Info.TotalObjectivesNoLevelItem = 0;
-        foreach (GameObject Objective in Objectives)
+        foreach (GameObject objective in Objectives)
         {
             // Zero-scaled entries are skipped and leave no gap in the list.
-            if (Objective.transform.localScale != Vector3.zero)
+            if (objective.transform.localScale != Vector3.zero)
             {
-                if (Objective.GetComponent<EditorBoardObjective>().Objective?.Qtde > 0)
+                if (objective.GetComponent<EditorBoardObjective>().Objective?.Qtde > 0)
                 { 
                     Board.board.Info.TotalObjectivesNoLevelItem++;            
                 }
-                Objective.GetComponent<RectTransform>().anchoredPosition = new Vector3(linha, colinha, -1f);
-                colinha -= 34;
+                objective.GetComponent<RectTransform>().anchoredPosition = new Vector3(x, y, -1f);
+                y -= 34;
             }
         }
     }
