@@ -421,7 +421,7 @@ public class Board : MonoBehaviour {
 	bool TemJogada()
 	{
 		foreach (BoardTab tab in Tabs) {
-			if (tab.Token && !tab.IsInvisibleOrLocked() && (int)tab.Token.Info.TipoToken >= 14 && (int)tab.Token.Info.TipoToken <= 17) { return true; }
+			if (tab.Token && !tab.IsInvisibleOrLocked() && tab.Token.Info.TipoToken >= TipoToken.PowerUp01 && tab.Token.Info.TipoToken <= TipoToken.PowerUp03B) { return true; }
 		}
 		int[,] cor = Cores(out bool[,] movel);
 		return ProcuraJogada(cor, movel, out _, out _, out _, out _);
