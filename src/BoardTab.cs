@@ -389,10 +389,10 @@ public class BoardTab : MonoBehaviour
 		if (Board.board.isPlaying()) Board.board.SpawnLevelItemMinSpawn--;
 		Visible = true;
 		Board.board.LastSpawnTickCount = 0;
-		var _g = PoolManager.Pools["BoardItems"].Spawn("Token").gameObject;
+		var _novoToken = PoolManager.Pools["BoardItems"].Spawn("Token").gameObject;
 		// Token.Init is expected to assign this tab's Token; the return reads it back after the
 		// call.
-		_g.GetComponent<Token>().Init(this, FadeIn, _tipo, LevelItemSprite);
+		_novoToken.GetComponent<Token>().Init(this, FadeIn, _tipo, LevelItemSprite);
 		return Token;
 	}
 
@@ -488,8 +488,7 @@ public class BoardTab : MonoBehaviour
 
 	public bool TemTokenNaoPodeCair()
 	{
-		var _retorno = Token != null && !Token.PodeCair();
-		return _retorno;
+		return Token != null && !Token.PodeCair();
 	}
 
 	public bool PodeReceberEscorrendoLaterais()
