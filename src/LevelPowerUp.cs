@@ -81,7 +81,7 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 	    Update();
 	    // Charge scales to 94% of the bar so a partly charged slot never looks full. Example: 25
 	    // of 50 tokens gives 0.5 * 0.94 = 0.47, shown as 47%.
-	    fillValue = ((float)PowerUpSave.Tokens / (float) TokensToUnlock) * 0.94f;
+	    fillValue = ((float)PowerUpSave.Tokens / TokensToUnlock) * 0.94f;
 	    // Only a full token count snaps the fill to exactly 1; the fill < 1 checks in the input
 	    // handlers depend on this jump from 0.94 to 1.
 	    if (PowerUpSave.Tokens >= TokensToUnlock) fillValue = 1;
@@ -102,8 +102,7 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         // board to confirm it, so it never shuffles pieces that are still moving.
         if (FazFuracaoQuandoTiverTudoParado && Board.board.ParadoTickCount > 0.5f)
         {
-            var Result = Board.board.EstaTudoRealmenteParado();
-            if (Result)
+            if (Board.board.EstaTudoRealmenteParado())
             {
                 // Cleared before the shuffle so a later physics step cannot start it a second
                 // time.
@@ -200,7 +199,7 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         {
             PowerUpSave.Tokens = 0;
         }
-        fillValue = ((float)PowerUpSave.Tokens / (float) TokensToUnlock) * 0.94f;
+        fillValue = ((float)PowerUpSave.Tokens / TokensToUnlock) * 0.94f;
         if (PowerUpSave.Tokens >= TokensToUnlock)
         {
             fillValue = 1;
@@ -405,19 +404,19 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         }
         transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.2f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.InOutBounce);
         
-        Transform Raio =
+        Transform Bolt =
             PathologicalGames.PoolManager.Pools["BoardItems"].Spawn("Lightning",
                 GameUtils.Translate(ItemSprite.transform.position, 10, -20, 0), Quaternion.identity);
 
         // The bolt reaches the last target first; the loop then walks the list from the end back
         // to the start.
-        Raio.transform.DOMove(ToKill[ToKill.Count-1].transform.position, 0.05f).SetEase(Ease.InOutSine);
-        Raio.transform.DOMove(GameUtils.Translate(ItemSprite.transform.position, 10, -20, 0), 0.05f).SetEase(Ease.InOutSine).SetDelay(0.05f);
+        Bolt.transform.DOMove(ToKill[ToKill.Count-1].transform.position, 0.05f).SetEase(Ease.InOutSine);
+        Bolt.transform.DOMove(GameUtils.Translate(ItemSprite.transform.position, 10, -20, 0), 0.05f).SetEase(Ease.InOutSine).SetDelay(0.05f);
         yield return new WaitForSeconds(0.1f);
         for (var index = ToKill.Count-1; index >= 0; index--)
         {
             var Token = ToKill[index];
-            Raio.transform.DOMove(Token.transform.position, 0.05f).SetEase(Ease.InOutSine).OnComplete(() =>
+            Bolt.transform.DOMove(Token.transform.position, 0.05f).SetEase(Ease.InOutSine).OnComplete(() =>
             {
                 PathologicalGames.PoolManager.Pools["BoardItems"].Spawn("Smoke", GameUtils.Translate(Token.transform.position, 10, -20, 0), Quaternion.identity);
                 Token.transform.DOScale(new Vector3(0, 0, 1), 1.5f);
@@ -436,7 +435,7 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
         yield return new WaitForSeconds(1);
         // The bolt returns to the pool one second after the kills so its effect can finish.
-        PathologicalGames.PoolManager.Pools["BoardItems"].Despawn(Raio.transform);
+        PathologicalGames.PoolManager.Pools["BoardItems"].Despawn(Bolt.transform);
         UsingPowerUp = false;
     }
 

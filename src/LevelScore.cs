@@ -72,7 +72,7 @@ public class LevelScore : MonoBehaviour,IPointerEnterHandler, IPointerExitHandle
         // MovementsLimit; each band drops a star once, guarded by its Derrubou flag.
         if (MovimentosFeitos <= Board.board.Info.Star3Moves)
         {
-            FillAmount = (472 - (472 - Star3BarPos) * ((float)MovimentosFeitos / (float)Board.board.Info.Star3Moves));
+            FillAmount = (472 - (472 - Star3BarPos) * ((float)MovimentosFeitos / Board.board.Info.Star3Moves));
         }
         else if (MovimentosFeitos <= Board.board.Info.Star2Moves)
         {
