@@ -28,8 +28,7 @@ public class CoinBonus : MonoBehaviour
     /// </summary>
     public static void Spawn(float _coin, Vector3 _position)
     {
-        var cb=PoolManager.Pools["BoardItems"].Spawn("prefab_coinbonus", _position, Quaternion.identity).GetComponent<CoinBonus>();
-        cb.Animate(_coin);
+        PoolManager.Pools["BoardItems"].Spawn("prefab_coinbonus", _position, Quaternion.identity).GetComponent<CoinBonus>().Animate(_coin);
         Main.main.player.SaveData.Coin += (int) _coin;
         Board.board.Statistics.Coins+=(int)_coin;
         Board.board.Statistics.CoinsAnimating += (int)_coin;
@@ -53,7 +52,7 @@ public class CoinBonus : MonoBehaviour
         // One random factor from 1 to 1.5 scales every duration, e.g. 1.2 gives a 1.2 s flight,
         // 110 units of lift and a shrink starting at 0.7 s.
         var randMove = Random.Range(1f, 1.5f);
-        var op=DOTween.ToAlpha(() => this.label.color, x => this.label.color = x, 1f, 0.3f);
+        DOTween.ToAlpha(() => this.label.color, x => this.label.color = x, 1f, 0.3f);
         transform.DOLocalMoveY(20 + randMove*50f, 1f*randMove).SetRelative();
         transform.DOMove(LevelInterface.instance.labelCoin.transform.position.Translate(-50,0,0), 1f*randMove).SetEase(Ease.InBack); 
         transform.DOScale(Vector3.one*0.75f, 0.5f*randMove).SetDelay(0.1f*randMove).SetEase(Ease.OutBack);

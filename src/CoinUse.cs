@@ -26,8 +26,7 @@ public class CoinUse : MonoBehaviour
     /// </summary>
     public static void Spawn(float _coin, Vector3 _position)
     {
-        var cb=PoolManager.Pools["BoardItems"].Spawn("prefab_coinuse", _position, Quaternion.identity).GetComponent<CoinUse>();
-        cb.Animate(_coin);
+        PoolManager.Pools["BoardItems"].Spawn("prefab_coinuse", _position, Quaternion.identity).GetComponent<CoinUse>().Animate(_coin);
     }
 
     private void Animate(float coins)
