@@ -113,37 +113,37 @@ public class formLevelCompleted : MonoBehaviour
             Main.main.player.SaveData.GameMode == GameMode.gmChallenge);
         yield return new WaitForSeconds(2f / Turbo);
 
-        float ScoreAnim = 0f;
+        float ScoreProgress = 0f;
 
-        while (ScoreAnim < 1f)
+        while (ScoreProgress < 1f)
         {
-            ScoreAnim = Mathf.Clamp(ScoreAnim + Time.deltaTime, 0f, 1f);
-            labelScore.text = Mathf.RoundToInt(Board.board.Statistics.Score * ScoreAnim).ToString();
+            ScoreProgress = Mathf.Clamp(ScoreProgress + Time.deltaTime, 0f, 1f);
+            labelScore.text = Mathf.RoundToInt(Board.board.Statistics.Score * ScoreProgress).ToString();
             MasterAudio.PlaySound("sfx-results-number-increase");
             yield return null;
         }
 
         yield return new WaitForSeconds(0.3f / Turbo);
-        float LevelTime = 0f;
+        float TimeProgress = 0f;
 
-        while (LevelTime < 1f)
+        while (TimeProgress < 1f)
         {
-            LevelTime = Mathf.Clamp(LevelTime + Time.deltaTime * Turbo, 0f, 1f);
-            TimeSpan t = TimeSpan.FromSeconds(Board.board.Statistics.TimePlaying * LevelTime);
+            TimeProgress = Mathf.Clamp(TimeProgress + Time.deltaTime * Turbo, 0f, 1f);
+            TimeSpan t = TimeSpan.FromSeconds(Board.board.Statistics.TimePlaying * TimeProgress);
             lbTime.text = string.Format("{0}:{1:D2}", t.Minutes, t.Seconds);
             MasterAudio.PlaySound("sfx-results-number-increase");
             yield return null;
         }
 
         yield return new WaitForSeconds(0.3f / Turbo);
-        float Movements = 0f;
+        float MovesProgress = 0f;
 
-        while (Movements < 1f)
+        while (MovesProgress < 1f)
         {
-            Movements = Mathf.Clamp(Movements + Time.deltaTime * Turbo, 0f, 1f);
-            if (Movements < 1f)
+            MovesProgress = Mathf.Clamp(MovesProgress + Time.deltaTime * Turbo, 0f, 1f);
+            if (MovesProgress < 1f)
             {
-                lbMoviments.text = Mathf.RoundToInt(Board.board.Statistics.MovementsOnLevelCompleted * Movements)
+                lbMoviments.text = Mathf.RoundToInt(Board.board.Statistics.MovementsOnLevelCompleted * MovesProgress)
                     .ToString();
             }
             else
@@ -157,15 +157,15 @@ public class formLevelCompleted : MonoBehaviour
 
         if (Main.main.player.SaveData.GameMode == GameMode.gmChallenge)
         {
-            Movements = 0f;
+            MovesProgress = 0f;
 
-            while (Movements < 1f)
+            while (MovesProgress < 1f)
             {
-                Movements = Mathf.Clamp(Movements + Time.deltaTime * Turbo, 0f, 1f);
-                if (Movements < 1f)
+                MovesProgress = Mathf.Clamp(MovesProgress + Time.deltaTime * Turbo, 0f, 1f);
+                if (MovesProgress < 1f)
                 {
                     lbRemainingMovements.text =
-                        Mathf.RoundToInt(Board.board.Statistics.MovementsLeftOnLevelCompleted * Movements).ToString();
+                        Mathf.RoundToInt(Board.board.Statistics.MovementsLeftOnLevelCompleted * MovesProgress).ToString();
                 }
                 else
                 {

@@ -91,7 +91,7 @@ public class LevelInterface : MonoBehaviour {
 		// Both timers advance only while no modal is open and after the intro has finished, so an
 		// open dialog pauses tutorial pacing.
 		if (Dialogs.Modals.Count == 0 && CanShowHelp) {
-			PlayingTickCount += UnityEngine.Time.fixedDeltaTime;
+			PlayingTickCount += Time.fixedDeltaTime;
 			LastHelpTickCount += Time.fixedDeltaTime;
 		}
 

@@ -70,16 +70,16 @@ public class LevelObjectives : MonoBehaviour
         // Each item's quantity is counted by matching item sprites on the board by name.
         foreach (BoardLevelItem Item in Board.board.LevelItems.Items)
         {
-            foreach (Token _t in Board.board.LevelItemsList)
+            foreach (Token itemToken in Board.board.LevelItemsList)
             {
-                if (_t.ItemSprite.sprite.name == Item.Item)
+                if (itemToken.ItemSprite.sprite.name == Item.Item)
                 {
                     Item.Qtde++;
                     // On a completed level the items become closed chests, since their crystals
                     // were already credited.
                     if (Main.main.player.SaveData.LevelInfo(Main.main.player.SaveData.Level).Completed == true)
                     {
-                        _t.ItemSprite.sprite = Board.board.getTokenSprite("chest_closed");
+                        itemToken.ItemSprite.sprite = Board.board.getTokenSprite("chest_closed");
                     }
                 }
             }
