@@ -69,14 +69,14 @@ public class MapDialog : MonoBehaviour
 		Image Bubble = BubbleList[0];
 		// The int overload of Random.Range excludes the upper bound, so rise time is 3 to 6
 		// seconds.
-		float num = UnityEngine.Random.Range(3, 7);
+		float riseTime = UnityEngine.Random.Range(3, 7);
 		Bubble.color = Color.white;
 		BubbleList.RemoveAt(0);
 		Bubble.GetComponent<RectTransform>().anchoredPosition = new Vector2(Bubble.GetComponent<RectTransform>().anchoredPosition.x, 60f);
-		Bubble.GetComponent<RectTransform>().DOAnchorPosY(190f, num).SetEase(Ease.Linear);
-		// Fade starts one second before the rise ends, e.g. num 5 fades from 4s to 5s, then the
+		Bubble.GetComponent<RectTransform>().DOAnchorPosY(190f, riseTime).SetEase(Ease.Linear);
+		// Fade starts one second before the rise ends, e.g. riseTime 5 fades from 4s to 5s, then the
 		// bubble restarts at y 60.
-		Bubble.DOFade(0f, 1f).SetDelay(num - 1f).OnComplete(delegate
+		Bubble.DOFade(0f, 1f).SetDelay(riseTime - 1f).OnComplete(delegate
 		{
 			BubbleList.Add(Bubble);
 			SpawnBubble();
@@ -101,11 +101,11 @@ public class MapDialog : MonoBehaviour
 		ActiveChar = -1;
 		ActiveLeftChar = null;
 		ActiveRightChar = null;
-		BoxDialog.gameObject.SetActive(value: true);
+		BoxDialog.gameObject.SetActive(true);
 		BoxDialog.GetComponent<CanvasGroup>().alpha = 0f;
-		foreach (Image personagen in Personagens)
+		foreach (Image personagem in Personagens)
 		{
-			personagen.gameObject.SetActive(value: false);
+			personagem.gameObject.SetActive(false);
 		}
 		DialogDelay = 0f;
 		// Runs on Main.main, so the coroutine keeps going independently of this object's active
@@ -148,22 +148,22 @@ public class MapDialog : MonoBehaviour
 		if (_Char != 1)
 		{
 			BoxDialog.anchoredPosition = new Vector2(-140f, -214f);
-			BoxDialogTitleLeftLabel.transform.parent.gameObject.SetActive(value: true);
-			BoxDialogTitleRightLabel.transform.parent.gameObject.SetActive(value: false);
+			BoxDialogTitleLeftLabel.transform.parent.gameObject.SetActive(true);
+			BoxDialogTitleRightLabel.transform.parent.gameObject.SetActive(false);
 			BoxDialogTitleLeftLabel.text = LocalizationManager.GetTranslation("char" + _Char);
 		}
 		else
 		{
 			BoxDialog.anchoredPosition = new Vector2(150f, -214f);
-			BoxDialogTitleLeftLabel.transform.parent.gameObject.SetActive(value: false);
-			BoxDialogTitleRightLabel.transform.parent.gameObject.SetActive(value: true);
+			BoxDialogTitleLeftLabel.transform.parent.gameObject.SetActive(false);
+			BoxDialogTitleRightLabel.transform.parent.gameObject.SetActive(true);
 			BoxDialogTitleRightLabel.text = LocalizationManager.GetTranslation("char" + _Char);
 		}
 		// dialog41 forces the right-hand title even for a left-side character.
 		if (_Tag == "dialog41")
 		{
-			BoxDialogTitleLeftLabel.transform.parent.gameObject.SetActive(value: false);
-			BoxDialogTitleRightLabel.transform.parent.gameObject.SetActive(value: true);
+			BoxDialogTitleLeftLabel.transform.parent.gameObject.SetActive(false);
+			BoxDialogTitleRightLabel.transform.parent.gameObject.SetActive(true);
 			BoxDialogTitleRightLabel.text = LocalizationManager.GetTranslation("char" + _Char);
 		}
 		// Character 1 is always ensured visible before the speaker.
@@ -191,7 +191,7 @@ public class MapDialog : MonoBehaviour
 	{
 		if (_Char > 3)
 		{
-			GreenParticle.gameObject.SetActive(value: false);
+			GreenParticle.gameObject.SetActive(false);
 		}
 		// Personagens is indexed by _Char - 1, so _Char must be 1 to Personagens.Count; an already
 		// visible character adds no delay.
@@ -199,24 +199,24 @@ public class MapDialog : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool charChanged = false;
 		if (_Char != 1 && ActiveLeftChar != Personagens[_Char - 1])
 		{
 			// While Personagens[3] is visible the previous left character is kept on screen
 			// instead of hidden.
-			if (!Personagens[3].gameObject.activeSelf && (bool)ActiveLeftChar)
+			if (!Personagens[3].gameObject.activeSelf && ActiveLeftChar)
 			{
-				ActiveLeftChar.gameObject.SetActive(value: false);
+				ActiveLeftChar.gameObject.SetActive(false);
 			}
 			ActiveLeftChar = Personagens[_Char - 1];
-			flag = true;
+			charChanged = true;
 		}
 		if (_Char == 1 && ActiveRightChar != Personagens[_Char - 1])
 		{
-			flag = true;
+			charChanged = true;
 			ActiveRightChar = Personagens[_Char - 1];
 		}
-		if (!flag)
+		if (!charChanged)
 		{
 			return;
 		}
@@ -230,32 +230,32 @@ public class MapDialog : MonoBehaviour
 			{
 				Personagens[_Char - 1].GetComponent<_2dxFX_DesintegrationFX>().Desintegration = x;
 			}, 0f, 2f);
-			Personagens[_Char - 1].gameObject.SetActive(value: true);
+			Personagens[_Char - 1].gameObject.SetActive(true);
 			Personagens[_Char - 1].color = new Color(1f, 1f, 1f, 1f);
 		}
 		// Characters 6 and 7 always appear together and add no delay.
 		if (_Char == 6 || _Char == 7)
 		{
-			Personagens[5].gameObject.SetActive(value: true);
-			Personagens[6].gameObject.SetActive(value: true);
+			Personagens[5].gameObject.SetActive(true);
+			Personagens[6].gameObject.SetActive(true);
 		}
 		else
 		{
 			if (_Char != 1)
 			{
-				Personagens[5].gameObject.SetActive(value: false);
-				Personagens[6].gameObject.SetActive(value: false);
+				Personagens[5].gameObject.SetActive(false);
+				Personagens[6].gameObject.SetActive(false);
 			}
 			if (_Char != 1 && _Char != 5)
 			{
-				Personagens[_Char - 1].gameObject.SetActive(value: true);
+				Personagens[_Char - 1].gameObject.SetActive(true);
 				Personagens[_Char - 1].color = new Color(1f, 1f, 1f, 0f);
 				DOTween.ToAlpha(() => Personagens[_Char - 1].color, delegate(Color x)
 				{
 					Personagens[_Char - 1].color = x;
 				}, 1f, 0.3f);
 			}
-			Personagens[_Char - 1].gameObject.SetActive(value: true);
+			Personagens[_Char - 1].gameObject.SetActive(true);
 			_Delay += 0.3f;
 		}
 	}
@@ -277,12 +277,8 @@ public class MapDialog : MonoBehaviour
 		// Recording the tag is done on both the natural end and an explicit skip, so the dialog
 		// counts as seen either way.
 		Main.main.player.SaveData.PlayerDialog.Dialogs.Add(DialogTag);
-		BoxDialog.gameObject.SetActive(value: false);
-		Dialogs.CloseDialog(base.gameObject);
-		Action onClose = OnClose;
-		if (onClose != null)
-		{
-			onClose();
-		}
+		BoxDialog.gameObject.SetActive(false);
+		Dialogs.CloseDialog(gameObject);
+		OnClose?.Invoke();
 	}
 }
