@@ -54,15 +54,15 @@ public class MapLevel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 			// always shows at least one star.
 			if (LevelInfo.Completed && Main.main.player.SaveData.UnlockedLevel > Level)
 			{
-				Star1.gameObject.SetActive(value: true);
+				Star1.gameObject.SetActive(true);
 				Star2.gameObject.SetActive(LevelInfo.Stars >= 2);
 				Star3.gameObject.SetActive(LevelInfo.Stars >= 3);
 			}
 			else
 			{
-				Star1.gameObject.SetActive(value: false);
-				Star2.gameObject.SetActive(value: false);
-				Star3.gameObject.SetActive(value: false);
+				Star1.gameObject.SetActive(false);
+				Star2.gameObject.SetActive(false);
+				Star3.gameObject.SetActive(false);
 			}
 			if (LevelInfo.Completed)
 			{
@@ -76,7 +76,7 @@ public class MapLevel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 			if (Main.main.player.SaveData.Level == Level)
 			{
 				ActiveMapLevelButton = this;
-				base.transform.DOScale(Vector3.one * 1.1f, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine);
+				transform.DOScale(Vector3.one * 1.1f, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine);
 			}
 		}
 	}
@@ -86,7 +86,7 @@ public class MapLevel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 		// Renames the object in the editor only, keeping the hierarchy name in step with Level.
 		if (Application.isEditor && !Application.isPlaying)
 		{
-			base.name = "MapLevel" + Level;
+			name = "MapLevel" + Level;
 		}
 	}
 
@@ -101,7 +101,7 @@ public class MapLevel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 		else if (Main.main.player.SaveData.UnlockedLevel < Level)
 		{
 			MasterAudio.PlaySound("sfx-levellocked");
-			base.transform.DOScale(new Vector3(0.9f, 0.9f, 0.9f), 0.1f).SetLoops(2, LoopType.Yoyo);
+			transform.DOScale(new Vector3(0.9f, 0.9f, 0.9f), 0.1f).SetLoops(2, LoopType.Yoyo);
 		}
 		else
 		{
@@ -112,9 +112,9 @@ public class MapLevel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 				ActiveMapLevelButton.transform.DOKill();
 			}
 			ActiveMapLevelButton = this;
-			base.transform.DOScale(new Vector3(0.9f, 0.9f, 0.9f), 0.1f).SetLoops(2, LoopType.Yoyo).OnComplete(delegate
+			transform.DOScale(new Vector3(0.9f, 0.9f, 0.9f), 0.1f).SetLoops(2, LoopType.Yoyo).OnComplete(delegate
 			{
-				base.transform.DOScale(Vector3.one * 1.1f, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine);
+				transform.DOScale(Vector3.one * 1.1f, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine);
 			});
 			MasterAudio.PlaySound("sfx-levelselect");
 			Map.instance.labelLevel.transform.localScale = Vector3.one;
@@ -134,7 +134,7 @@ public class MapLevel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 		if (ActiveMapLevelButton != this)
 		{
 			// Selected buttons keep their pulse and get no shake.
-			Shake = base.transform.DOShakePosition(0.5f, 2f, 30, 90f).SetLoops(-1, LoopType.Yoyo);
+			Shake = transform.DOShakePosition(0.5f, 2f, 30, 90f).SetLoops(-1, LoopType.Yoyo);
 		}
 	}
 

@@ -14,7 +14,7 @@ public class ScrollRectNoDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, 
 		// Falls back to the nearest parent ScrollRect when none is assigned.
 		if (MainScroll == null)
 		{
-			MainScroll = base.transform.GetComponentInParent<ScrollRect>();
+			MainScroll = transform.GetComponentInParent<ScrollRect>();
 		}
 	}
 
