@@ -113,7 +113,7 @@ public class BookPage : MonoBehaviour
 
         MasterAudio.PlaySound("paper_pull");
         // Plays a second pull sound 0.5 s after the first (the last argument is a delay).
-        MasterAudio.PlaySound("paper_pull", 1f, default(float?), 0.5f);
+        MasterAudio.PlaySound("paper_pull", 1f, null, 0.5f);
 
         yield return new WaitForSeconds(0.6f);
         MasterAudio.PlaySound("rip_paper");
@@ -161,7 +161,7 @@ public class BookPage : MonoBehaviour
                 });
                 crystal.transform.DOScale(Vector3.one, 1).SetEase(Ease.InOutBack).SetDelay(Delay + 0.5f);
 
-                MasterAudio.PlaySound("sfx-stone-hit", 1f, default(float?), Delay + 1f);
+                MasterAudio.PlaySound("sfx-stone-hit", 1f, null, Delay + 1f);
 
                 // Each new crystal starts one second after the previous one, beginning at 2 s.
                 Delay++;

@@ -43,7 +43,7 @@ public class PublisherSplash : MonoBehaviour
 		StartCoroutine("LoadSplash1");
 		StartCoroutine("LoadSplash2");
 		StartCoroutine("LoadSplash3");
-		Black.gameObject.SetActive(value: true);
+		Black.gameObject.SetActive(true);
 		Black.FadeOut();
 		// Cleared at once, so the sequence ends after the last available splash rather than
 		// waiting on the scene load.
@@ -58,7 +58,7 @@ public class PublisherSplash : MonoBehaviour
 		{
 			WWW request = new WWW(Splash1File);
 			yield return request;
-			if ((bool)request.texture)
+			if (request.texture)
 			{
 				Splash1 = Sprite.Create(request.texture, new Rect(0f, 0f, request.texture.width, request.texture.height), new Vector2(0.5f, 0.5f), 1f);
 			}
@@ -83,7 +83,7 @@ public class PublisherSplash : MonoBehaviour
 		{
 			WWW request = new WWW(Splash2File);
 			yield return request;
-			if ((bool)request.texture)
+			if (request.texture)
 			{
 				Splash2 = Sprite.Create(request.texture, new Rect(0f, 0f, request.texture.width, request.texture.height), new Vector2(0.5f, 0.5f), 1f);
 			}
@@ -103,7 +103,7 @@ public class PublisherSplash : MonoBehaviour
 		{
 			WWW request = new WWW(Splash3File);
 			yield return request;
-			if ((bool)request.texture)
+			if (request.texture)
 			{
 				Splash3 = Sprite.Create(request.texture, new Rect(0f, 0f, request.texture.width, request.texture.height), new Vector2(0.5f, 0.5f), 1f);
 			}
@@ -127,16 +127,16 @@ public class PublisherSplash : MonoBehaviour
 			{
 				Delay = 0f;
 				SplashNow++;
-				if (SplashNow == 2 && !(bool)Splash2)
+				if (SplashNow == 2 && !Splash2)
 				{
 					SplashNow++;
 				}
-				if (SplashNow == 2 && (bool)Splash2)
+				if (SplashNow == 2 && Splash2)
 				{
 					Black.FadeIn(ShowSplash2);
 					return;
 				}
-				if (SplashNow == 3 && (bool)Splash3)
+				if (SplashNow == 3 && Splash3)
 				{
 					Black.FadeIn(ShowSplash3);
 					return;
