@@ -79,10 +79,10 @@ public class MainConfig : MonoBehaviour
         CheatMode = true;
     }
     
-    var x = "Game Started";
-    Dictionary<string, object> y = new Dictionary<string, object>();
-    y.Add("Publisher", this.Publisher.ToString());
-    Analytics.CustomEvent(x, y);
+    var eventName = "Game Started";
+    Dictionary<string, object> eventData = new Dictionary<string, object>();
+    eventData.Add("Publisher", this.Publisher.ToString());
+    Analytics.CustomEvent(eventName, eventData);
 
     MainConfigStarted = true;
 }
