@@ -174,15 +174,15 @@ public class PlayerSaveData
 	/// </summary>
 	internal int TotalStars()
 	{
-		int num = 0;
+		int total = 0;
 		foreach (LevelInfo level in Levels)
 		{
 			if (level.Completed)
 			{
-				num += level.Stars;
+				total += level.Stars;
 			}
 		}
-		return num;
+		return total;
 	}
 
 	/// <summary>

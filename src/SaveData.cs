@@ -81,10 +81,10 @@ public class SaveData {
 	/// <summary>
 	/// Returns true when a player with exactly this name is already in the list.
 	/// </summary>
-	public bool TemPlayer(string text){
+	public bool TemPlayer(string name){
 		bool retorno = false;
 		foreach (Player _Player in playerList) {
-			if (_Player.SaveData.Name == text) {
+			if (_Player.SaveData.Name == name) {
 				retorno = true;
 				break;
 			}
