@@ -97,18 +97,18 @@ public static class Achievements
 
     public static void CheckAchievementsCompleted()
     {
-        // Despite its name this counts levels 1 to 10 that have three stars.
-        int QtdeMaxOneStar = 0;
+        // Counts levels 1 to 10 that have three stars.
+        int QtdeThreeStars = 0;
 
         if (Main.main.player != null)
         {
             for (int Laco = 1; Laco <= 10; Laco++)
             {
                 if (Main.main.player.SaveData.LevelInfo(Laco).Stars == 3)
-                    QtdeMaxOneStar++;
+                    QtdeThreeStars++;
             }
 
-            GetAchievementSave("achiev_02").SetQtde(QtdeMaxOneStar);
+            GetAchievementSave("achiev_02").SetQtde(QtdeThreeStars);
             GetAchievementSave("achiev_05").SetQtde(Main.main.player.SaveData.TotalStars());
             GetAchievementSave("achiev_23").SetQtde(Main.main.player.SaveData.TotalStars());
             GetAchievementSave("achiev_07").SetQtde(Main.main.player.SaveData.UnlockedLevel - 1);
